@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class FlyObj : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+    void OnBecameInvisible()
+    {
+        
+    }
+}

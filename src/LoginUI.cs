@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class LoginUI : MonoBehaviour
+{
+	public void Init()
+	{}
+	
+	public void OnClickFacebookLogin()
+	{
+	}
+	
+	public void OnClickGuestLogin()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PopupBase : MonoBehaviour
+{
+  [SerializeField]
+  public bool isDestroy;
+  public bool isBackKey = true;
+}

@@ -1,0 +1,20 @@
+using System;
+using UnityEngine;
+using AESENC;
+
+public static class SafeSaveUtil
+{
+    private static string key = "YOUR_32_CHAR_AES_KEY_PLACEHOLDER";
+
+    public static string SetString(string value)
+    {
+        var text = System.Text.Encoding.UTF8.GetBytes(value);
+        var encryptString = AES.AESEncrypt256(text, key);
+        return Convert.ToBase64String(encryptString);
+    }
+
+    public static string GetString(string value)
+    {
+        return AES.AESDecrypt256(value, key);
+    }
+}

@@ -1,0 +1,104 @@
+using ClientFunction;
+using UnityEngine;
+using JsonFx.Json;
+using ClientStructure;
+using ClientEnum;
+using Resources;
+
+public static class g_Arg
+{
+    //DatatableParse Start
+    public static float dftCri; //기본 치확
+    public static float minDefRate; //최소 방어력 비율
+    public static int maxHeroLv = 300;
+    public static int maxItemLv = 300;
+    public static int maxGold = 999999999;
+    public static float strToAtk = 0.01f;
+    public static float dexToCriDmg = 0.01f;
+    public static float intToSkillDmg = 0.01f;
+    public static float wisToMpRec = 1.5f;
+    public static float phyToHp = 5f;
+    public static float mainStatToAtk = 0.01f;
+    public static float maxCri = 1.00f; //최대 치확
+    public static float dftCriDmg = 2f; //기본 치드
+    public static float maxDefPrc = 1f;
+    public static float dftDefRate = 0.35f;
+    public static float maxDefRate = 0.75f;
+    public static float dftGadDmgRdc = 0.1f;
+    public static float maxGad = 1f;
+    public static float maxGadRdc = 0.5f;
+    public static float maxDmgRft = 1f;
+    public static float maxFireRdc = 1f;
+    public static float maxIceRdc = 1f;
+    public static float maxWindRdc = 1f;
+    public static float maxLightRdc = 1f;
+    public static float maxDarkRdc = 1f;
+    public static float maxCoolRdc = 0.5f;
+    public static float maxMpCostRdc = 0.5f;
+    public static float maxDrop = 1000f;
+    public static float maxContentDmgRdc = 0.5f;
+    public static int maxGamblePoint = 1000;
+    public static float maxGamblePointRate = 1.0f;
+    public static int dftGambleBox = 3;
+    public static float reqDefArg1 = 4.0f;
+    public static float reqDefArg2 = 1.6f;
+    public static float adRate = 0.01f;
+    public static float hpToBp = 1f;
+    public static float hpRecToBp = 1f;
+    public static float mpToBp = 1f;
+    public static float mpRecToBp = 1f;
+    public static float atkToBp = 1f;
+    public static float spdToBp = 1f;
+    public static float prcToBp = 1f;
+    public static float criToBp = 1.0f;
+    public static float criDmgToBp = 1.0f;
+    public static float defToBp = 1f;
+    public static float dmgRftToBp = 1f;
+    public static float gadToBp = 1f;
+    public static float gadDmgToBp = 1f;
+    public static float eleDmgToBp = 1f;
+    public static float eleDmgRdcToBp = 1f;
+    public static float coolRdcToBp = 1f;
+    public static float mpRdcToBp = 1f;
+    public static float skillDmgToBp = 1f;
+    public static float monsterEquipDropRateNormal = 0.05f;
+    public static float monsterEquipDropRateElite = 0.25f;
+    public static float monsterEquipDropRateBoss = 1f;
+    public static float monsterEquipDropRateEvent = 1f;
+    public static float monsterPotionDropRateNormal = 0.1f;
+    public static float monsterPotionDropRateElite = 0.5f;
+    public static float monsterPotionDropRateBoss = 1f;
+    public static float monsterPotionDropRateEvent = 1f;
+    public static int invenExtendRate = 5;
+    public static int invenExtendLimit = 40;
+    public static int invenBuyCostRate = 10;
+    public static float setOptionRate = 0.1f;
+    public static int battleTicketGainTime = 1500;
+    public static int battleTicketMax = 5;
+    public static int battleLimitTime = 300;
+    public static int battlePointWin = 10;
+    public static int battlePointLose = 5;
+    public static int battleHonorWin = 3;
+    public static int battleHonorLose = 1;
+    public static int matchLower_bottom = 1000;
+    public static int matchLower_top = 100;
+    public static int matchHigher_bottom = 100;
+    public static int matchHigher_top = 1000;
+    public static int matchRefresh_cost = 10;
+    public static int matchRefresh_time = 1500;
+    public static float autoPotion = 0.1f;
+    public static int globalCoolTime = 1;
+    public static int invenBasicSlot = 30;
+    public static float gambleAdRate = 0.1f;
+    public static int freeEnchantCount = 1;
+    public static int restRewardLimitTime = 86400;
+    public static int restRewardGold = 2;
+    public static int midAdLimitLevel = 15;
+    public static int midAdLimitTime = 900;
+    public static int midAdReward = 5;
+    public static float tapBoosterPointMax = 100f;
+    public static float tapBoosterPointPlus = 2f;
+    public static float tapBoosterPointMinus = 5f;
+    public static float tapBoosterEffectTime = 60f;
+    public static float tapBoosterSpeedMax = 1.5f;
+}
