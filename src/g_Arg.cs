@@ -3,7 +3,6 @@ using UnityEngine;
 using JsonFx.Json;
 using ClientStructure;
 using ClientEnum;
-using Resources;
 
 public static class g_Arg
 {

@@ -7,7 +7,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System;
 using Newtonsoft.Json;
-using Resources;
 
 namespace Client
 {

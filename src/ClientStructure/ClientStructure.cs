@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ClientFunction;
 using ClientEnum;
 using System.Linq;
-using Resources;
 
 namespace ClientStructure
 {
