@@ -2,8 +2,6 @@ using UnityEngine;
 using Table;
 using Client;
 using ClientEnum;
-using ClientFunc;
-using ObjectMap;
 
 public class AchievementItemUI : MonoBehaviour 
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ClientFunc;
 using Client;
 using ClientEnum;
-using ObjectMap;
 using Table;
 using System.Linq;
 

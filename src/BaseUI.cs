@@ -1,8 +1,6 @@
 using UnityEngine;
 using Client;
-using ClientFunc;
 using ClientEnum;
-using ObjectMap;
 
 public class BaseUI : MonoBehaviour 
 {	

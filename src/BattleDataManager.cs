@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ClientStructure;
 using Table;
+using Client;
 
 /// <summary>
 /// Manage the data of a Battle.

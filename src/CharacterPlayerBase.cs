@@ -4,7 +4,6 @@ using System;
 using UnityEngine;
 using Client;
 using ClientEnum;
-using ClientFunction;
 using ClientStructure;
 
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ClientEnum;
-using ClientFunc;
 
 public class CoinUI : MonoBehaviour {
     public BoxCollider2D boxCollider;

@@ -1591,7 +1591,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     }
 
     // 알림이 있는지 체크 하는 것!
-    public bool CheckAlram(ClientEnum.NewAlarmType _type, object _param, bool _isRemove = false) {
+    public bool CheckAlram(ClientEnum.NewAlarmType _type, object _param = null, bool _isRemove = false) {
         if (newAlramDict.ContainsKey(_type)) {
             if (_param != null) {
                 for(int i = 0; i < newAlramDict[_type].Count; i++) {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Table;
-using SafeSave;
 using JsonFx.Json;
 
 public class LanguageManager : SingletonLocal<LanguageManager>
@@ -12,6 +11,7 @@ public class LanguageManager : SingletonLocal<LanguageManager>
         Eng,
         Jpn,
 		Taiwan,
+		Korean = Kor,
 	}
 
     public LanguageType currentLanguage = LanguageType.Kor;

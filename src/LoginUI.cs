@@ -2,8 +2,23 @@ using UnityEngine;
 
 public class LoginUI : MonoBehaviour
 {
+	void Start()
+	{
+		Init();
+	}
+
 	public void Init()
-	{}
+	{
+		SingletonLocal<TableData>.Instance.Init(Debug.Log, () =>
+		{
+			SingletonLocal<GameDataManager>.Instance.Init();
+			SingletonLocal<DBManager>.Instance.Init();
+			SingletonLocal<AchieveDataManager>.Instance.Init();
+			SingletonLocal<TutorialDataManager>.Instance.Init();
+			SingletonLocal<ShopDataManager>.Instance.Init();
+			SingletonLocal<PvpDataManager>.Instance.Init();
+		});
+	}
 	
 	public void OnClickFacebookLogin()
 	{
@@ -11,5 +26,12 @@ public class LoginUI : MonoBehaviour
 	
 	public void OnClickGuestLogin()
 	{
+		SingletonLocal<DBManager>.Instance.Login(_result =>
+		{
+			if (_result == ClientEnum.ErrorMessage.None)
+				SingletonLocal<SceneLoadManager>.Instance.LoadScene(Scene.StageBattle);
+			else
+				SingletonLocal<PopupManager>.Instance.ShowToastMsg(_result);
+		});
 	}
 }

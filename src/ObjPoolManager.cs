@@ -75,7 +75,7 @@ public class ObjPoolManager : SingletonLocal<ObjPoolManager> {
         }
     }
     
-    public GameObject PopObj(ClientEnum.ObjPoolType _type, Transform _parent)
+    public GameObject PopObj(ClientEnum.ObjPoolType _type, Transform _parent = null)
     {
         if (PoolDict.ContainsKey(_type))
         {

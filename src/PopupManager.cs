@@ -46,7 +46,7 @@ public class PopupManager : SingletonLocal<PopupManager>
     }
     
 
-    public void ShowLoading(bool _isShow)
+    public void ShowLoading(bool _isShow = true)
     {
         if (NetLoadingObj != null)
         {
@@ -76,7 +76,7 @@ public class PopupManager : SingletonLocal<PopupManager>
         return ui;
     }
 
-    public PopupOkCancelUI ShowOkCancelPopup(string _title, string _desc, Action _ok, Action _cancel)
+    public PopupOkCancelUI ShowOkCancelPopup(string _title, string _desc, Action _ok, Action _cancel = null)
     {
         PopupOkCancelUI ui = Instantiate(okCancelPopupUI);
         Client.Util.ChangeParent(transform, ui.transform, false);
@@ -86,7 +86,7 @@ public class PopupManager : SingletonLocal<PopupManager>
         return ui;
     }
 
-    public void ShowPurchaseConfirlPopup(Table.tbl_Shop _tbl, Action _ok, Action _cancel)
+    public void ShowPurchaseConfirlPopup(Table.tbl_Shop _tbl, Action _ok, Action _cancel = null)
     {
         PopupPurchaseConfirmUI ui = Instantiate(purchaseConfirmPopupUI);
         Client.Util.ChangeParent(transform, ui.transform, false);

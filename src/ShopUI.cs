@@ -65,7 +65,7 @@ public class ShopUI : MonoBehaviour
 			}
 		}
 
-		if(SingletonLocal<LanguageManager>.Instance.currentLanguage == SystemLanguage.Afrikaans) {
+		if(Application.systemLanguage == SystemLanguage.Afrikaans) {
 			for(int i = 0; i < freeList.Count; i ++) {
 				freeList[i].gameObject.SetActive(true);
 			}

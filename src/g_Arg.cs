@@ -1,4 +1,3 @@
-using ClientFunction;
 using UnityEngine;
 using JsonFx.Json;
 using ClientStructure;

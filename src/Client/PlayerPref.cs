@@ -33,7 +33,7 @@ namespace Client
 		/// <summary>
 		/// 값을 읽어옵니다
 		/// </summary>
-		public static bool GetBool(string _key, bool _defalutValue)
+		public static bool GetBool(string _key, bool _defalutValue = false)
 		{
 			return PlayerPrefs.GetInt(_key, _defalutValue ? PlayerPref.TURE : PlayerPref.FALSE).Equals(PlayerPref.TURE);
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using ClientFunction;
 using ClientEnum;
 using System.Linq;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using JsonFx.Json;
 using System.Reflection;
 using System.Linq;
-using Newtonsoft.Json;
 
 using UnityEngine;
 

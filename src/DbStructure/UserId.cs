@@ -1,0 +1,9 @@
+using Parse;
+
+namespace DbStructure
+{
+    [ParseClassName("UserId")]
+    public class UserId : ParseObject
+    {
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for NGUI's UIToggle: value, radio groups, the live-toggle registry (list) and the firing toggle (current).
+using UnityEngine;
+
+public class UIToggle : MonoBehaviour
+{
+    public static BetterList<UIToggle> list = new BetterList<UIToggle>();
+    public static UIToggle current;
+
+    public int group = 0;
+    [SerializeField] bool mValue;
+
+    public bool value { get { return mValue; } set { Set(value); } }
+
+    // Turning a grouped toggle on turns the other toggles of its group off.
+    public void Set(bool state, bool notify = true)
+    {
+        mValue = state;
+        if (!state || group == 0) return;
+        for (int i = 0; i < list.size; ++i)
+        {
+            UIToggle other = list[i];
+            if (other != this && other.group == group) other.mValue = false;
+        }
+    }
+
+    protected virtual void OnEnable()
+    {
+        // Toggles dropped without OnDisable (Engine.Reset) are gone too.
+        for (int i = list.size - 1; i >= 0; --i)
+            if (list[i] == null) list.RemoveAt(i);
+        list.Add(this);
+    }
+
+    protected virtual void OnDisable() { list.Remove(this); }
+}
