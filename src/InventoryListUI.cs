@@ -102,7 +102,7 @@ public class InventoryListUI : MonoBehaviour
             SingletonLocal<GameDataManager>.Instance.CheckAlram(NewAlarmType.Item, _ui.SerialNo, true);
             SingletonLocal<GameDataManager>.Instance.RemoveAlram(NewAlarmType.Item);
             _ui.Init(_ui.itemInfo, OnClickItem, false);
-            SingletonLocal<StageUIManger>.Instance.GetUI<MainMenuUI>(UIType.MainMenu).UpdateInfo();
+            SingletonLocal<StageUIManger>.Instance.UpdateInfo();
         }
 
         if (onClick != null)

@@ -2,6 +2,9 @@ using UnityEngine;
 
 public class LoginUI : MonoBehaviour
 {
+	// 튜토리얼 시작 조건 (레벨)
+	public System.Collections.Generic.List<TutoData> tutoDataList;
+
 	void Start()
 	{
 		Init();
@@ -15,6 +18,7 @@ public class LoginUI : MonoBehaviour
 			SingletonLocal<DBManager>.Instance.Init();
 			SingletonLocal<AchieveDataManager>.Instance.Init();
 			SingletonLocal<TutorialDataManager>.Instance.Init();
+			SingletonLocal<TutorialDataManager>.Instance.SetData(tutoDataList);
 			SingletonLocal<ShopDataManager>.Instance.Init();
 			SingletonLocal<PvpDataManager>.Instance.Init();
 		});
