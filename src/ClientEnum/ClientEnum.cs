@@ -214,15 +214,16 @@ namespace ClientEnum
     /// </summary>
     public enum BattleState
     {
-        Ready = 0,
-        Battle = 1,
-        TimeOver = 2,
-        Win = 3,
-        Lose = 4,
-        Restart = 5,
-        LevelUp = 6,
-        StoryOpen = 7,
-        StoryEnd = 8,
+        None = 0,
+        Ready = 1,
+        Battle = 2,
+        TimeOver = 3,
+        Win = 4,
+        Lose = 5,
+        Restart = 6,
+        LevelUp = 7,
+        StoryOpen = 8,
+        StoryEnd = 9,
     }
 
     /// <summary>

@@ -1,0 +1,64 @@
+// Drives the game as the host does, for the tests: a fresh data folder and server file, the scenes of
+// host/Scenes.cs, frames on the virtual clock, and the handlers a player's taps would call.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class Game : IDisposable
+{
+    static bool registered;
+    public readonly string Dir;
+
+    public Game()
+    {
+        Dir = Path.Combine(Path.GetTempPath(), "shadowhunter-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Dir);
+        Environment.SetEnvironmentVariable("GAME_DATA_DIR", Dir);
+        Environment.SetEnvironmentVariable("GAME_SERVER_FILE", Path.Combine(Dir, "server.json"));
+        if (!registered)
+        {
+            Scenes.Register();
+            registered = true;
+        }
+        Engine.Reset();
+        UnityEngine.Random.InitState(1);
+    }
+
+    // From the logo to the idle stage battle: consent, Main's start, guest login.
+    public static Game Started()
+    {
+        var game = new Game();
+        game.Start();
+        return game;
+    }
+
+    public void Start()
+    {
+        Engine.LoadScene("Logo");
+        Engine.Frame();
+        Get<LogoScene>().OnClickSecurityMain();
+        Get<LogoScene>().OnClickSecurityPopupOk();
+        Run(5);
+        Get<LoginUI>().OnClickGuestLogin();
+        Run(5);
+    }
+
+    public static T Get<T>() where T : UnityEngine.Object
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    public void Run(float _seconds)
+    {
+        Engine.Run(_seconds);
+    }
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        try { Directory.Delete(Dir, true); } catch (IOException) { }
+    }
+}
