@@ -116,7 +116,8 @@ public static class Program
             }
         foreach (var g in groups)
         {
-            Console.WriteLine("[" + g.GetType().Name + (g.name != g.GetType().Name ? " " + g.name : "") + "]");
+            var same = Active(g.GetType().Name);
+            Console.WriteLine("[" + g.GetType().Name + (same.Count > 1 ? "#" + (same.IndexOf(g) + 1) : "") + (g.name != g.GetType().Name ? " " + g.name : "") + "]");
             foreach (var t in texts[g]) Console.WriteLine("  " + t.Replace("\n", "\n  "));
         }
         if (groups.Count == 0) Console.WriteLine("(no text on screen)");
@@ -133,12 +134,20 @@ public static class Program
         return Engine.RootObjects.SelectMany(r => r.GetComponentsInChildren<Component>(true));
     }
 
+    // TYPE, or TYPE#N: the N-th active one of that type, numbered as `screen` numbers them.
     static Component Find(string typeName)
     {
-        var all = All().Where(c => c.GetType().Name == typeName).ToList();
-        var found = all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
+        var parts = typeName.Split('#');
+        var all = All().Where(c => c.GetType().Name == parts[0]).ToList();
+        var found = parts.Length > 1 ? Active(parts[0]).ElementAtOrDefault(int.Parse(parts[1]) - 1)
+            : all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault();
         if (found == null) throw new Exception("no live " + typeName);
         return found;
+    }
+
+    static List<Component> Active(string typeName)
+    {
+        return All().Where(c => c.GetType().Name == typeName && c.gameObject.activeInHierarchy).ToList();
     }
 
     static Type TypeNamed(string name)
