@@ -1,4 +1,4 @@
-// Stands in for the Unity player: builds the registered scenes, loads Logo, runs frames on the virtual clock
+// Stands in for the Unity player: builds the registered scenes, loads Logo (or the scene its argument names), runs frames on the virtual clock
 // and reads a player's taps as typed commands from standard input (see README.md).
 using System;
 using System.Collections.Generic;
@@ -14,7 +14,7 @@ public static class Program
     public static int Main(string[] args)
     {
         Scenes.Register();
-        Engine.LoadScene("Logo");
+        Engine.LoadScene(args.Length > 0 ? args[0] : "Logo");
         Engine.Frame();
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
@@ -97,7 +97,7 @@ public static class Program
         SetMember(target, path[path.Length - 1], words.Length > 1 ? words[1] : "");
     }
 
-    // screen [TYPE]: the text of every active, non-empty UILabel, grouped under the nearest game component above it.
+    // screen [TYPE]: the text of every active, non-empty UILabel (or uGUI Text, as the tool scene's), grouped under the nearest game component above it.
     static void ShowScreen(string only)
     {
         var labelType = TypeNamed("UILabel");
@@ -106,8 +106,8 @@ public static class Program
         foreach (var root in Engine.RootObjects)
             foreach (var label in root.GetComponentsInChildren<Component>())
             {
-                if (!labelType.IsInstanceOfType(label)) continue;
-                var text = Get(label, Member(labelType, "text")) as string;
+                if (!labelType.IsInstanceOfType(label) && !(label is UnityEngine.UI.Text)) continue;
+                var text = Get(label, Member(label.GetType(), "text")) as string;
                 if (string.IsNullOrEmpty(text)) continue;
                 if (only.Length > 0 && !Above(label.transform).Any(c => c.GetType().Name == only)) continue;
                 var owner = Above(label.transform).FirstOrDefault(c => c.GetType().Assembly.GetName().Name == "Game") ?? root.transform;

@@ -176,7 +176,10 @@ public static class Scenes
         var coin = Template<CoinUI>(pt, "Coin");
         coin.rig = coin.gameObject.AddComponent<Rigidbody2D>();
         poolOf(ObjPoolType.Coin, coin, 10);
-        poolOf(ObjPoolType.DropItemUI, Template<DropItemTween>(pt, "DropItemUI"), 3);
+        var drop = Template<DropItemTween>(pt, "DropItemUI");
+        drop.tweenScale.eventReceiver = drop.gameObject;   // the shrink into the inventory button ends the flight
+        drop.tweenScale.callWhenFinished = "OnTweenComplete";
+        poolOf(ObjPoolType.DropItemUI, drop, 3);
         poolOf(ObjPoolType.GameblePointFx, Template<GuidedMove>(pt, "GameblePointFx"), 5);
         poolOf(ObjPoolType.MonsterQuickInfoUI, Template<QuickInfoUI>(pt, "MonsterQuickInfoUI"), 2);
         poolOf(ObjPoolType.PlayerQuickInfoUI, Template<QuickInfoUI>(pt, "PlayerQuickInfoUI"), 2);
@@ -229,6 +232,7 @@ public static class Scenes
         var funcs = Make<FuncButtonsUI>("FuncButtonsUI", uiRoot);
         funcs.speedStepList = new List<GameObject>();
         for (int i = 1; i <= 3; i++) funcs.speedStepList.Add(Empty("SpeedStep" + i, funcs.transform));
+        Label(funcs.fightBossBtn, "BOSS");
         add(UIType.FuncButtons, funcs, true);
         add(UIType.GamebleInfo, Make<GambleInfoUI>("GambleInfoUI", uiRoot), true);
         add(UIType.BuffStatusManager, Make<BuffStatusManagerUI>("BuffStatusManagerUI", uiRoot), true);
@@ -240,9 +244,7 @@ public static class Scenes
         Stats(playerInfo, ModType.hp, ModType.mp, ModType.atk, ModType.def);
         add(UIType.PlayerInfo, playerInfo, false);
         var detail = Make<PlayerDetailStatInfoUI>("PlayerDetailStatInfoUI", uiRoot);
-        Stats(detail, ModType.str, ModType.dex, ModType.intelli, ModType.wis, ModType.sta, ModType.hp, ModType.mp,
-            ModType.hpRec, ModType.mpRec, ModType.atk, ModType.def, ModType.atkSpd, ModType.criRate, ModType.criDmgRate,
-            ModType.defPrcRate, ModType.blcRate, ModType.blcDmgRate, ModType.expRate, ModType.goldRate, ModType.dropRate);
+        Stats(detail, DetailStats);
         add(UIType.PlayerDetailStatInfo, detail, false);
         add(UIType.Inventory, Slots(Make<InventoryUI>("InventoryUI", uiRoot)), false);
         add(UIType.ItemCompare, Make<ItemCompareUI>("ItemCompareUI", uiRoot), false);
@@ -253,9 +255,7 @@ public static class Scenes
         sell.gradeSlider.numberOfSteps = 6;    // grade 1 … 6
         add(UIType.ItemSellInfo, sell, false);
         var setInfo = Make<SetItemInfoUI>("SetItemInfoUI", uiRoot);
-        setInfo.infoRsc.statUiList = Many<ItemStatUI>(setInfo.infoRsc, "SetOption", 3);        // 3, 5 and 7 parts
-        setInfo.infoRsc.statUiWidgetList = Many<UIWidget>(setInfo.infoRsc, "SetOptionBg", 3);
-        foreach (var part in Parts) Make<SetItemStateIconUI>("State_" + part, setInfo.infoRsc.transform).equipmentType = part;
+        SetRow(setInfo);
         add(UIType.SetItemInfo, setInfo, false);
         var gamble = Make<GambleUI>("GambleUI", uiRoot);
         gamble.fillTween.eventReceiver = gamble.gameObject;   // the gauge fills, then the result shows
@@ -263,7 +263,11 @@ public static class Scenes
         gamble.fillTween.from = 0f;
         gamble.fillTween.to = 1f;
         gamble.fillTween.duration = 1.5f;
+        gamble.fillTween.enabled = false;   // played by the code (StartTween), not on showing
         Hide(gamble.FailObj.transform, gamble.SuccessObj.transform);
+        gamble.goldCostLabel.transform.parent = gamble.goldButton.transform;   // each cost sits on its button
+        gamble.cashCostLabel.transform.parent = gamble.cashButton.transform;
+        Label(gamble.adButton.gameObject, "Free (video)");
         add(UIType.Gameble, gamble, false);
         var cube = Make<ShadowCubeUI>("ShadowCubeUI", uiRoot);
         cube.slotList = Many<Transform>(cube, "Slot", 5);
@@ -276,25 +280,36 @@ public static class Scenes
         var enchant = Make<MagicEnchantUI>("MagicEnchantUI", uiRoot);
         enchant.curOptionListUI.statUIRsc.gameObject.AddComponent<UIDragScrollView>();
         enchant.resultOptionListUI.statUIRsc.gameObject.AddComponent<UIDragScrollView>();
+        enchant.freeLabel.transform.parent = enchant.freeBtnObj.transform;      // the free count and the price sit on their buttons
+        enchant.priceLabel.transform.parent = enchant.diaBtnObj.transform;
         add(UIType.MagicEnchant, enchant, false);
         add(UIType.MagicEnchantOptionSelect, Make<MagicEnchantOptionSelectUI>("MagicEnchantOptionSelectUI", uiRoot), false);
         var map = Make<MapSelectUI>("MapSelectUI", uiRoot);
+        Label(map.listItemRsc.lockObj, "Locked");
         map.difficultyBtnList = Many<DifficultySelectUI>(map, "Difficulty", 5);
         add(UIType.MapSelect, map, false);
         var shop = Make<ShopUI>("ShopUI", uiRoot);
         foreach (var tab in new[] { "Package", "Equipment", "Gold", "Dia", "Hornor", "Etc" })
             Toggle(shop, "Shop_" + tab + "_Tap", shop.toggleGroupID);
+        shop.honorPointLabel.transform.parent = shop.honorPointRoot.transform;   // the honor balance shows on the Honor tab only
+        shop.honorPointRoot.SetActive(false);
         add(UIType.Shop, shop, false);
         var achieve = Make<AchievementUI>("AchievementUI", uiRoot);
         Toggle(achieve, "Tap_AchiDaily", 21, true);
         Toggle(achieve, "Tap_AchiMission", 21);
         add(UIType.Achievement, achieve, false);
-        add(UIType.Option, Make<OptionUI>("OptionUI", uiRoot), false);
+        var option = Make<OptionUI>("OptionUI", uiRoot);
+        Label(option.googlePlayLoginObj, "Google Play");
+        Label(option.facebookLoginObj, "Facebook");
+        Label(option.logoutObj, "Log Out");
+        option.userInfoLabel.transform.parent = option.loginConfirmPopup.transform;   // "which save to keep" shows the server's save
+        add(UIType.Option, option, false);
         add(UIType.Tutorial, Make<TutorialUI>("TutorialUI", uiRoot), false);
         var pvpMain = Make<PvpMainUI>("PvpMainUI", uiRoot);
         pvpMain.TiketObjList = new List<GameObject>();
         for (int i = 1; i <= 5; i++) pvpMain.TiketObjList.Add(Empty("Ticket" + i, pvpMain.transform));
         pvpMain.TicketIconList = Many<UISprite>(pvpMain, "TicketIcon", 5);
+        Hide(pvpMain.rewardReceiveUI);   // shown when a daily reward is claimed
         add(UIType.PvpMain, pvpMain, false);
         add(UIType.PvpBattle, Make<PvpBattleUI>("PvpBattleUI", uiRoot), false);
         add(UIType.PvpResult, Make<PvpResultUI>("PvpResultUI", uiRoot), false);
@@ -303,7 +318,10 @@ public static class Scenes
         Toggle(ranking, "Tap_Grade", 22);
         add(UIType.PvpRanking, ranking, false);
         add(UIType.PvpReward, Make<PvpRewardUI>("PvpRewardUI", uiRoot), false);
-        add(UIType.PvpUserInfo, Slots(Make<PvpUserInfoUI>("PvpUserInfoUI", uiRoot)), false);
+        var userInfo = Slots(Make<PvpUserInfoUI>("PvpUserInfoUI", uiRoot));   // another player's equipment, stats and sets
+        Stats(userInfo.detailInfoUI, DetailStats);
+        SetRow(userInfo.setItemInfoUI);
+        add(UIType.PvpUserInfo, userInfo, false);
 
         HideTemplates(uiRoot);
 
@@ -328,6 +346,21 @@ public static class Scenes
         EquipmentType.MainWeapon, EquipmentType.SubWeapon, EquipmentType.Helmet, EquipmentType.Amor, EquipmentType.Bracelet,
         EquipmentType.Earring, EquipmentType.Necklace, EquipmentType.Pants, EquipmentType.Ring, EquipmentType.Shoes,
     };
+
+    static readonly ModType[] DetailStats =
+    {
+        ModType.str, ModType.dex, ModType.intelli, ModType.wis, ModType.sta, ModType.hp, ModType.mp,
+        ModType.hpRec, ModType.mpRec, ModType.atk, ModType.def, ModType.atkSpd, ModType.criRate, ModType.criDmgRate,
+        ModType.defPrcRate, ModType.blcRate, ModType.blcDmgRate, ModType.expRate, ModType.goldRate, ModType.dropRate,
+    };
+
+    // The set-bonus row SetItemInfoUI copies per set: one option per 3, 5 and 7 parts, a state icon per part.
+    static void SetRow(SetItemInfoUI ui)
+    {
+        ui.infoRsc.statUiList = Many<ItemStatUI>(ui.infoRsc, "SetOption", 3);
+        ui.infoRsc.statUiWidgetList = Many<UIWidget>(ui.infoRsc, "SetOptionBg", 3);
+        foreach (var part in Parts) Make<SetItemStateIconUI>("State_" + part, ui.infoRsc.transform).equipmentType = part;
+    }
 
     // One equipment slot per part (InventoryUI and PvpUserInfoUI collect their ItemSlotUI children).
     static T Slots<T>(T ui) where T : Component

@@ -229,6 +229,7 @@ public class CreateDummyScene : MonoBehaviour
             eq.ti = ((int)tempList[i].Tier);
             eq.gd = ((int)tempList[i].Grade);
             eq.tbl = tempList[i].ItemTblId;
+            eq.SetId = tempList[i].SetId;
 
             eq.main.t = (int)tempList[i].MainOpt.Type;
             eq.main.vt = (int)tempList[i].MainOpt.VarType;

@@ -748,7 +748,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                 gold = CalculateUtil.GambleGoldCost(_info.ItemInfo);
                 // 골드겜블 시도
                 SingletonLocal<AchieveDataManager>.Instance.AddCount(ClientEnum.AchieveType.GambleGold);
-                AddGold(gold);
+                AddGold(-gold);
                 break;
             case ClientEnum.ShopCostType.Dia:
                 rate = curTeirGradeTbl.gameble_cashRate;
@@ -756,7 +756,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                 // 다이아겜블 시도
                 SingletonLocal<AchieveDataManager>.Instance.AddCount(ClientEnum.AchieveType.GambleCash);
                 GameManager.Instance.SendLogDiaGamble(dia);
-                AddCash(dia);
+                AddCash(-dia);
                 break;
             case ClientEnum.ShopCostType.Ad:
                 rate = curTeirGradeTbl.gameble_goldRate;
@@ -1397,7 +1397,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         }
 
         int gold = CalculateUtil.ShadowCubeCost(_dest);
-        AddGold(gold);
+        AddGold(-gold);
 
         GameManager.Instance.SendLog(DataLogType.Try_Cube, gold.ToString());
         SaveEquipItemData();
@@ -1425,10 +1425,10 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     public bool SetItemLock (ulong _serialNo, bool _isLock) {
         if (EquipmentItemDict.ContainsKey(_serialNo) == true) {
             EquipmentItemDict[_serialNo].IsLock = _isLock;
+            SaveEquipItemData();
             return true;
         }
         
-        SaveEquipItemData();
         return false;
     }
 
@@ -1526,12 +1526,12 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
             if (accountInfo.Gold < _price) {
                 return false;
             }
-            accountInfo.Gold += _price;
+            AddGold(-_price);
         } else {
             if (accountInfo.Cash < _price) {
                 return false;
             }
-            accountInfo.Cash += _price;
+            AddCash(-_price);
         }
 
         
@@ -1834,6 +1834,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
             temp.ti = (int)list[i].Tier;
             temp.gd = (int)list[i].Grade;
             temp.tbl = list[i].ItemTblId;
+            temp.SetId = list[i].SetId;
             temp.main.t = (int)list[i].MainOpt.Type;
             temp.main.vt = (int)list[i].MainOpt.VarType;
             temp.main.v = list[i].MainOpt._val;

@@ -21,6 +21,7 @@ public class LoginUI : MonoBehaviour
 			SingletonLocal<TutorialDataManager>.Instance.SetData(tutoDataList);
 			SingletonLocal<ShopDataManager>.Instance.Init();
 			SingletonLocal<PvpDataManager>.Instance.Init();
+			SingletonLocal<SoundManager>.Instance.Init();
 		});
 	}
 	

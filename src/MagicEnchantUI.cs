@@ -145,7 +145,7 @@ public class MagicEnchantUI : MonoBehaviour
 		else
 		{
 			SingletonLocal<GameManager>.Instance.SendLogDiaEnchant(intPrice);
-			SingletonLocal<GameDataManager>.Instance.AddCash(intPrice);
+			SingletonLocal<GameDataManager>.Instance.AddCash(-intPrice);
 			
 			SingletonLocal<GameDataManager>.Instance.SaveAccountInfo();
 		}

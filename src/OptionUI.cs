@@ -476,6 +476,7 @@ public class OptionUI : MonoBehaviour
 
     public void DownLoadComplete()
     {
+        Time.timeScale = 1;
         SingletonLocal<SceneLoadManager>.Instance.LoadScene(Scene.Main);
     }
 

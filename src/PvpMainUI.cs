@@ -368,6 +368,7 @@ public class PvpMainUI : MonoBehaviour
     }
     else
     {
+      SingletonLocal<PvpDataManager>.Instance.SelectTargetUser(_userId);
       StartBattle();  
     }
   }

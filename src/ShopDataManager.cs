@@ -392,14 +392,14 @@ public class ShopDataManager : SingletonLocal<ShopDataManager>
             switch (purchaseInfo.CostType)
             {
                 case ClientEnum.ShopCostType.Dia:
-                    SingletonLocal<GameDataManager>.Instance.AddCash(purchaseInfo.CostCount);
+                    SingletonLocal<GameDataManager>.Instance.AddCash(-purchaseInfo.CostCount);
                     break;
 
                 case ClientEnum.ShopCostType.Gold:
-                    SingletonLocal<GameDataManager>.Instance.AddGold(purchaseInfo.CostCount);
+                    SingletonLocal<GameDataManager>.Instance.AddGold(-purchaseInfo.CostCount);
                     break;
                 case ClientEnum.ShopCostType.Hornor:
-                    SingletonLocal<GameDataManager>.Instance.HonorPoint += purchaseInfo.CostCount;
+                    SingletonLocal<GameDataManager>.Instance.HonorPoint -= purchaseInfo.CostCount;
                     break;
             }
 

@@ -61,4 +61,21 @@ public class Game : IDisposable
         Engine.Reset();
         try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
+
+    // Another device: its own data folder, and the server file of `_other` (kept until that game is disposed).
+    public Game(Game _other) : this()
+    {
+        Environment.SetEnvironmentVariable("GAME_SERVER_FILE", Path.Combine(_other.Dir, "server.json"));
+    }
+
+    // Quit and start again on the same data folder and server file: consent was given, so the logo goes on to Main.
+    public void Restart()
+    {
+        Engine.Reset();
+        Engine.LoadScene("Logo");
+        Engine.Frame();
+        Run(5);
+        Get<LoginUI>().OnClickGuestLogin();
+        Run(5);
+    }
 }
