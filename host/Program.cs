@@ -200,6 +200,7 @@ public static class Program
     static object Convert(string s, Type t)
     {
         if (t == typeof(string)) return s;
+        if (t == typeof(GameObject)) return All().Select(c => c.gameObject).FirstOrDefault(g => g.name == s && g.activeInHierarchy);
         if (t.IsEnum) return Enum.Parse(t, s, true);
         if (t == typeof(bool)) return s == "on" || s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
         return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);

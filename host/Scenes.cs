@@ -253,6 +253,9 @@ public static class Scenes
         sell.levelSlider.numberOfSteps = 11;   // level 10 … 110
         sell.tierSlider.numberOfSteps = 13;    // tier 1 … 13
         sell.gradeSlider.numberOfSteps = 6;    // grade 1 … 6
+        sell.confirmDescLabel.transform.parent = sell.confirmObj.transform;   // the confirm and result panels hold their texts
+        sell.priceLabel.transform.parent = sell.confirmObj.transform;
+        sell.resultDescLabel.transform.parent = sell.resultObj.transform;
         add(UIType.ItemSellInfo, sell, false);
         var setInfo = Make<SetItemInfoUI>("SetItemInfoUI", uiRoot);
         SetRow(setInfo);

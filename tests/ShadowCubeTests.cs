@@ -12,13 +12,13 @@ public class ShadowCubeTests
         return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
     }
 
-    // A monster drop: Lv.1 item 1001 (cube exp 10 × tier, needs 30 × tier, costs 100 × tier gold).
+    // An equipment drop, made as the game makes drops: Lv.1 item 1001 (cube exp 10 x tier, needs 30 x tier, costs 100 x tier gold).
     static ulong Drop(TierType _tier)
     {
         return Data.CreateNewEquipItem(1001, null, TableData.Instance.FindItemNamingGradeForDifficulty(GradeType.Normal), GradeType.Normal, 1, false, _tier).SerialID;
     }
 
-    // The cube button of the item's detail window (inventory tap → ItemCompareUI); the cube picks the item as its target.
+    // The cube button of the item's detail window (inventory tap -> ItemCompareUI); the cube picks the item as its target.
     static ShadowCubeUI OpenWith(Game _game, ulong _target)
     {
         StageUIManger.Instance.OnClickItemButton(_target);

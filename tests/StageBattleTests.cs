@@ -1,0 +1,432 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ClientEnum;
+using UnityEngine;
+using Xunit;
+
+public class StageBattleTests
+{
+    static GameDataManager Data { get { return SingletonLocal<GameDataManager>.Instance; } }
+    static BattleDataManager Stage { get { return SingletonLocal<BattleDataManager>.Instance; } }
+    static StageUIManger StageUI { get { return SingletonLocal<StageUIManger>.Instance; } }
+    static BattleStageManager Battle { get { return Game.Get<BattleStageManager>(); } }
+
+    static T Ui<T>(UIType _type) where T : Component
+    {
+        return StageUI.GetUI<T>(_type);
+    }
+
+    static string Indicator { get { return Ui<StageIndicatorUI>(UIType.StageIndicator).stageLabel.text; } }
+
+    // Runs frames until the condition holds, for at most _seconds of game time.
+    static void RunUntil(Game _game, Func<bool> _done, float _seconds = 60f)
+    {
+        for (float t = 0f; t < _seconds && !_done(); t += 0.1f)
+            _game.Run(0.1f);
+        Assert.True(_done());
+    }
+
+    // Both sides attacking: the stage's name has faded and no story is playing.
+    static void Fighting(Game _game)
+    {
+        RunUntil(_game, () => Battle.state == BattleState.Battle && Battle.target.state == CharacterState.Attack);
+    }
+
+    // The hero once lost to the boss of chapter 1: the fight-boss button takes him to it.
+    static void FaceBoss(Game _game)
+    {
+        Fighting(_game);
+        Data.FailedBossChapterID = 1;
+        Ui<FuncButtonsUI>(UIType.FuncButtons).OnClickFightBoss();
+        Fighting(_game);
+    }
+
+    // The boss at its last breath: the hero's next hit kills it.
+    static void BossNearlyBeaten(Game _game)
+    {
+        FaceBoss(_game);
+        Battle.target.stat.Health = 1;
+    }
+
+    static SkillButtonUI Button(SkillSlotType _slot)
+    {
+        return StageUI.skillButtonList.First(b => b.slotType == _slot);
+    }
+
+    static string[] Toasts()
+    {
+        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
+    }
+
+    static PopupOkCancelUI OkCancel { get { return Game.Get<PopupOkCancelUI>(); } }
+
+    static string Printed(Action _action)
+    {
+        var old = Console.Out;
+        var text = new StringWriter();
+        Console.SetOut(text);
+        try { _action(); }
+        finally { Console.SetOut(old); }
+        return text.ToString();
+    }
+
+    static void PressBack(Game _game)
+    {
+        Engine.PressKey(KeyCode.Escape);
+        _game.Run(0.1f);
+    }
+
+    // ---- idle battle and progression ------------------------------------------------------------------
+
+    [Fact]
+    public void TheIdleBattleEarnsExpGoldAndGamblePointsAndTenMonstersClearAStage()
+    {
+        using (var game = Game.Started())
+        {
+            RunUntil(game, () => Battle.target.stat.Type == CharacterType.MonsterElite);
+            Assert.Equal(10, Stage.CurMonsterCount);
+            Assert.StartsWith("Lv.1 Elite ", Battle.target.quickInfoUi.nameLabel.text);
+            RunUntil(game, () => Battle.state == BattleState.LevelUp);
+            Fighting(game);
+
+            Assert.Equal("1-2", Indicator);
+            Assert.Equal("Lv.2 ", Ui<StagePlayerInfoUI>(UIType.StagePlayerInfo).levelNameLabel.text);
+            Assert.True(Data.GetCurGold() > 0);
+            Assert.Equal(Data.GetCurGold().ToString("N0"), Ui<GoodsUI>(UIType.Goods).goldLabel.text);
+            Assert.True(Ui<GambleInfoUI>(UIType.GamebleInfo).slider.value > 0f);
+            var saved = Client.PlayerPref.LoadClassPref<ClientStructure.AccountInfo>("AccountInfo");
+            Assert.Equal(Data.GetCurGold(), saved.Gold);
+            Assert.Equal(2, saved.LastPlayStageIndex);
+            Assert.Equal(2, saved.Level);
+        }
+    }
+
+    [Fact]
+    public void ANearlyFullInventoryGetsNoDropButAToast()
+    {
+        using (var game = Game.Started())
+        {
+            while (Data.GetCurInvenCount() < Data.GetMaxInvenCount() - 2)
+                Data.CreateNewEquipItem(1001, Stage.playerStat, Stage.curItemNamingGradeTbl, GradeType.None, 1, false);
+            int count = Data.GetCurInvenCount();
+            int potions = Data.GetItemDict().Values.Sum(i => i.Count);
+
+            RunUntil(game, () => Toasts().Contains("Your inventory is full."));
+            RunUntil(game, () => Stage.CurMonsterCount == 6);
+
+            Assert.Equal(count, Data.GetCurInvenCount());
+            Assert.Equal(potions, Data.GetItemDict().Values.Sum(i => i.Count));
+        }
+    }
+
+    // ---- drop and quick equip -------------------------------------------------------------------------
+
+    [Fact]
+    public void ADroppedItemReachesTheInventoryAndTheQuickEquipPopupEquipsIt()
+    {
+        using (var game = Game.Started())
+        {
+            RunUntil(game, () => StageUI.IsShowUI(UIType.ItemFastEquip));
+            var popup = Ui<ItemFastEquipUI>(UIType.ItemFastEquip);
+            ulong serial = popup.itemBtn.SerialNo;
+            Assert.False(Data.IsEquipped(serial));
+            Assert.Null(Game.Get<DropItemTween>());
+
+            popup.OnClickEquip();
+
+            Assert.True(Data.IsEquipped(serial));
+            Assert.False(StageUI.IsShowUI(UIType.ItemFastEquip));
+            StageUI.ShowFastEquipUI(serial);      // no better than what is worn now
+            Assert.False(StageUI.IsShowUI(UIType.ItemFastEquip));
+        }
+    }
+
+    // ---- skills and potions ---------------------------------------------------------------------------
+
+    [Fact]
+    public void ASkillButtonSpendsMpAndStartsItsCooldown()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Button(SkillSlotType.Skill2).OnClick();
+            game.Run(0.1f);
+
+            Assert.Equal(20, Battle.player.stat.Mp);
+            Assert.False(Button(SkillSlotType.Skill2).button.isEnabled);
+            Assert.EndsWith(" s", Button(SkillSlotType.Skill2).remainSecLabel.text);
+            Button(SkillSlotType.Skill2).OnClick();
+            Assert.Equal(20, Battle.player.stat.Mp);
+        }
+    }
+
+    [Fact]
+    public void APotionHealsAndIsUsedUpAndWithoutOneOnlyAToastShows()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Button(SkillSlotType.HpPotion).OnClick();
+            Assert.Contains("You have no potions left.", Toasts());
+            Assert.False(Battle.player.SkillDict[SkillSlotType.HpPotion].IsCoolTime);
+
+            Data.CreateNewCosumeItem(2001, 1);
+            Battle.player.stat.Health = 50;
+            Button(SkillSlotType.HpPotion).OnClick();
+
+            Assert.True(Battle.player.stat.Health > 50);
+            Assert.Equal(0, Data.GetItemInfoForTableId(2001).Count);
+            Assert.Equal("0", Button(SkillSlotType.HpPotion).countLabel.text);
+        }
+    }
+
+    [Fact]
+    public void TooLittleMpOnlyGivesAToast()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Battle.player.stat.Mp = 5;
+            Button(SkillSlotType.Skill2).OnClick();
+
+            Assert.Contains("Not enough MP.", Toasts());
+            Assert.Equal(5, Battle.player.stat.Mp);
+            Assert.False(Battle.player.SkillDict[SkillSlotType.Skill2].IsCoolTime);
+        }
+    }
+
+    [Fact]
+    public void SkillsWaitUntilTheStageHasStarted()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            StageUI.OnClickChangeChapter(1);
+            Assert.Equal(BattleState.Ready, Battle.state);
+            Button(SkillSlotType.Skill2).OnClick();
+
+            Assert.Equal(30, Battle.player.stat.Mp);
+            Assert.Empty(Toasts());
+        }
+    }
+
+    // ---- death, daily death count, sale offer, boss re-challenge -------------------------------------
+
+    [Fact]
+    public void DyingToABossShowsTheFailBannerAndRestartsStageOneWithASaleOffer()
+    {
+        using (var game = Game.Started())
+        {
+            FaceBoss(game);
+            RunUntil(game, () => Game.Get<FailUI>() != null);
+            Assert.Equal("FAILED", Game.Get<FailUI>().GetComponentsInChildren<UILabel>()[0].text);
+            Assert.Equal("1-1", Indicator);
+
+            Fighting(game);
+            Assert.Null(Game.Get<FailUI>());
+            Assert.Equal(1, Data.deadCountInfo.DeadCount);
+            Assert.Equal(1, Data.FailedBossChapterID);
+            Assert.True(Ui<FuncButtonsUI>(UIType.FuncButtons).fightBossBtn.activeSelf);
+            Assert.Equal("Comeback Offer", Game.Get<PopupShopSaleUI>().itemInfoUI.titleLabel.text);
+        }
+    }
+
+    [Fact]
+    public void ANormalDeathKeepsNoBossAndTheDeathCountStartsOverEachDayWithSalesOnlyForListedCounts()
+    {
+        using (var game = Game.Started())
+        {
+            Data.deadCountInfo = new ClientStructure.DeadCountInfo { DeadCount = 2, SaveTime = DateTime.Now.AddDays(-1) };
+            Data.SetLastClearChapter(3);
+            StageUI.OnClickChangeChapter(3);     // Nightmare: its monsters beat a new hero
+            RunUntil(game, () => Battle.state == BattleState.Lose);
+            Fighting(game);
+
+            Assert.Equal("3-1", Indicator);
+            Assert.Equal(1, Stage.CurMonsterCount);
+            Assert.Equal(0, Data.FailedBossChapterID);
+            Assert.False(Ui<FuncButtonsUI>(UIType.FuncButtons).fightBossBtn.activeSelf);
+            Assert.Equal(1, Data.deadCountInfo.DeadCount);
+            Game.Get<PopupShopSaleUI>().OnClose();
+
+            RunUntil(game, () => Battle.state == BattleState.Lose);
+            Fighting(game);
+            Assert.Equal(2, Data.deadCountInfo.DeadCount);
+            Assert.Null(Game.Get<PopupShopSaleUI>());
+        }
+    }
+
+    [Fact]
+    public void TheFightBossButtonTakesTheHeroBackToTheBossThatBeatHim()
+    {
+        using (var game = Game.Started())
+        {
+            FaceBoss(game);
+            RunUntil(game, () => Battle.state == BattleState.Lose);
+            Fighting(game);
+            Assert.Equal("1-1", Indicator);
+
+            Ui<FuncButtonsUI>(UIType.FuncButtons).OnClickFightBoss();
+            Fighting(game);
+
+            Assert.Equal("1-10", Indicator);
+            Assert.Equal(10, Stage.CurMonsterCount);
+            Assert.Equal(CharacterType.MonsterBoss, Battle.target.stat.Type);
+            Assert.False(Ui<FuncButtonsUI>(UIType.FuncButtons).fightBossBtn.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void TheFightBossButtonDoesNothingWhenNoBossWasLost()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            var monster = Battle.target;
+            Ui<FuncButtonsUI>(UIType.FuncButtons).OnClickFightBoss();
+            game.Run(0.1f);
+
+            Assert.Equal(BattleState.Battle, Battle.state);
+            Assert.Same(monster, Battle.target);
+            Assert.Equal(1, Stage.CurStageIndex);
+        }
+    }
+
+    // ---- chapters: clearing, choosing on the map, the review prompt ----------------------------------
+
+    [Fact]
+    public void ClearingChapterOneOpensChapterTwoAndAsksForAReviewThatOpensTheStore()
+    {
+        using (var game = Game.Started())
+        {
+            BossNearlyBeaten(game);
+            RunUntil(game, () => Battle.chatDir.transform.Find("Chat_1_10_End").gameObject.activeSelf);
+            Fighting(game);
+
+            Assert.Equal("2-1", Indicator);
+            Assert.Equal(2, Data.GetLastClearChapterID());
+            Assert.Equal(2, Data.GetPlayChapterId());
+            Assert.Equal(0, Data.FailedBossChapterID);
+            Assert.True(Data.storyDict[10].Ending);
+            Assert.Equal("Enjoying Shadow Hunter?", OkCancel.titleLabel.text);
+            Assert.Contains("OpenURL market://details?id=com.example.shadowhunter", Printed(OkCancel.OnClickOk));
+        }
+    }
+
+    [Fact]
+    public void TheReviewPromptIsAskedOnlyOnce()
+    {
+        using (var game = Game.Started())
+        {
+            Client.PlayerPref.Set("ShowReview", true);
+            BossNearlyBeaten(game);
+            RunUntil(game, () => Indicator == "2-1");
+
+            Assert.Null(OkCancel);
+        }
+    }
+
+    [Fact]
+    public void AChapterClearedBeforeStartsOverAfterItsBoss()
+    {
+        using (var game = Game.Started())
+        {
+            Data.SetLastClearChapter(2);
+            BossNearlyBeaten(game);
+            RunUntil(game, () => Indicator == "1-1" && Battle.state == BattleState.Battle);
+
+            Assert.Equal(1, Data.GetPlayChapterId());
+            Assert.Equal(2, Data.GetLastClearChapterID());
+            Assert.Null(OkCancel);
+        }
+    }
+
+    [Fact]
+    public void TheMapListsTheChaptersOfADifficultyAndAnOpenOneCanBeChosen()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Data.SetLastClearChapter(2);
+            Ui<StageIndicatorUI>(UIType.StageIndicator).OnClickIndicator();
+            var map = Ui<MapSelectUI>(UIType.MapSelect);
+            Assert.Equal(new[] { "Goblin Woods", "Wolf Plains" }, UnityEngine.Object.FindObjectsOfType<MapSelectListUI>().Select(i => i.nameLabel.text));
+
+            map.difficultyBtnList[1].OnClickButton();
+            game.Run(0.1f);
+            var locked = Game.Get<MapSelectListUI>();
+            Assert.Equal("Haunted Crypt", locked.nameLabel.text);
+            Assert.True(locked.lockObj.activeSelf);
+            Assert.False(locked.btn.enabled);
+
+            map.difficultyBtnList[0].OnClickButton();
+            game.Run(0.1f);
+            UnityEngine.Object.FindObjectsOfType<MapSelectListUI>().First(i => i.nameLabel.text == "Wolf Plains").OnClickItem();
+            Assert.False(StageUI.IsShowUI(UIType.MapSelect));
+            Fighting(game);
+
+            Assert.Equal("2-1", Indicator);
+            Assert.Equal(2, Client.PlayerPref.LoadClassPref<ClientStructure.AccountInfo>("AccountInfo").LastPlayChapter);
+        }
+    }
+
+    [Fact]
+    public void ChoosingAnotherChapterForgetsTheLostBossButTheSameChapterKeepsIt()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Data.SetLastClearChapter(2);
+            Data.FailedBossChapterID = 1;
+
+            StageUI.OnClickChangeChapter(1);
+            Assert.Equal(1, Data.FailedBossChapterID);
+            StageUI.OnClickChangeChapter(2);
+            Assert.Equal(0, Data.FailedBossChapterID);
+        }
+    }
+
+    // ---- the back key ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void TheBackKeyClosesTheTopScreenAndThenOffersTheExitAd()
+    {
+        using (var game = Game.Started())
+        {
+            var menu = Game.Get<MainMenuUI>();
+            UIToggle.current = menu.GetComponentsInChildren<UIToggle>(true).First(t => t.name == "CharacterInfoButton");
+            UIToggle.current.value = true;
+            menu.OnClickMainMenu();
+            Assert.True(StageUI.IsShowUI(UIType.PlayerInfo));
+
+            Assert.DoesNotContain("exit ad", Printed(() => PressBack(game)));
+            Assert.False(StageUI.IsShowUI(UIType.PlayerInfo));
+
+            Assert.Contains("BC21ADLib: exit ad", Printed(() => PressBack(game)));
+            Assert.Null(OkCancel);
+            Assert.False(Engine.QuitRequested);
+        }
+    }
+
+    [Fact]
+    public void WithoutAdsTheBackKeyAsksBeforeQuitting()
+    {
+        using (var game = Game.Started())
+        {
+            Data.GetAccountInfo().IsRemoveAd = true;
+            PressBack(game);
+            Assert.Equal("Exit", OkCancel.titleLabel.text);
+            Assert.Equal("Quit the game?", OkCancel.descLabel.text);
+
+            PressBack(game);
+            Assert.Null(OkCancel);
+            Assert.False(Engine.QuitRequested);
+
+            PressBack(game);
+            var ok = (Action)typeof(PopupOkCancelUI).GetField("onOk", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(OkCancel);
+            Assert.Equal("OnClickExit", ok.Method.Name);     // Application.Quit: not called here, it would end every later test
+        }
+    }
+}
