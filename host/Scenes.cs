@@ -247,7 +247,10 @@ public static class Scenes
         Stats(detail, DetailStats);
         add(UIType.PlayerDetailStatInfo, detail, false);
         add(UIType.Inventory, Slots(Make<InventoryUI>("InventoryUI", uiRoot)), false);
-        add(UIType.ItemCompare, Make<ItemCompareUI>("ItemCompareUI", uiRoot), false);
+        var compare = Make<ItemCompareUI>("ItemCompareUI", uiRoot);
+        Detail(compare.itemInfoUI);
+        Detail(compare.equipInfoUI);
+        add(UIType.ItemCompare, compare, false);
         add(UIType.ItemFastEquip, Make<ItemFastEquipUI>("ItemFastEquipUI", uiRoot), false);
         var sell = Make<ItemSellInfoUI>("ItemSellInfoUI", uiRoot);
         sell.levelSlider.numberOfSteps = 11;   // level 10 … 110
@@ -258,7 +261,7 @@ public static class Scenes
         sell.resultDescLabel.transform.parent = sell.resultObj.transform;
         add(UIType.ItemSellInfo, sell, false);
         var setInfo = Make<SetItemInfoUI>("SetItemInfoUI", uiRoot);
-        SetRow(setInfo);
+        SetRow(setInfo.infoRsc);
         add(UIType.SetItemInfo, setInfo, false);
         var gamble = Make<GambleUI>("GambleUI", uiRoot);
         gamble.fillTween.eventReceiver = gamble.gameObject;   // the gauge fills, then the result shows
@@ -323,7 +326,7 @@ public static class Scenes
         add(UIType.PvpReward, Make<PvpRewardUI>("PvpRewardUI", uiRoot), false);
         var userInfo = Slots(Make<PvpUserInfoUI>("PvpUserInfoUI", uiRoot));   // another player's equipment, stats and sets
         Stats(userInfo.detailInfoUI, DetailStats);
-        SetRow(userInfo.setItemInfoUI);
+        SetRow(userInfo.setItemInfoUI.infoRsc);
         add(UIType.PvpUserInfo, userInfo, false);
 
         HideTemplates(uiRoot);
@@ -357,12 +360,23 @@ public static class Scenes
         ModType.defPrcRate, ModType.blcRate, ModType.blcDmgRate, ModType.expRate, ModType.goldRate, ModType.dropRate,
     };
 
-    // The set-bonus row SetItemInfoUI copies per set: one option per 3, 5 and 7 parts, a state icon per part.
-    static void SetRow(SetItemInfoUI ui)
+    // A set-bonus row (SetItemInfoUI copies one per set, an item detail holds one): an option per 3, 5 and 7 parts, a state icon per part.
+    static void SetRow(SetItemDetailInfoUI ui)
     {
-        ui.infoRsc.statUiList = Many<ItemStatUI>(ui.infoRsc, "SetOption", 3);
-        ui.infoRsc.statUiWidgetList = Many<UIWidget>(ui.infoRsc, "SetOptionBg", 3);
-        foreach (var part in Parts) Make<SetItemStateIconUI>("State_" + part, ui.infoRsc.transform).equipmentType = part;
+        ui.statUiList = Many<ItemStatUI>(ui, "SetOption", 3);
+        ui.statUiWidgetList = Many<UIWidget>(ui, "SetOptionBg", 3);
+        foreach (var part in Parts) Make<SetItemStateIconUI>("State_" + part, ui.transform).equipmentType = part;
+    }
+
+    // An item detail panel: its set row, and the function buttons it turns off for an item that is not the player's.
+    static void Detail(ItemDetailInfoUI ui)
+    {
+        SetRow(ui.setItemInfoUI);
+        var equip = Make<UIButton>("EquipButton", ui.transform);
+        var enchant = Make<UIButton>("EnchantButton", ui.transform);
+        ui.equipButtonLabel.transform.parent = equip.transform;
+        ui.enchantButtonLabel.transform.parent = enchant.transform;
+        ui.btnList = new List<UIButton> { ui.lockButton, ui.sellButton, equip, enchant, ui.shadowBtn };
     }
 
     // One equipment slot per part (InventoryUI and PvpUserInfoUI collect their ItemSlotUI children).

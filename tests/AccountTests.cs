@@ -86,10 +86,6 @@ public class AccountTests
         return Game.Get<OptionUI>();
     }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     static DbStructure.UserInfo CloudSave(string _field, string _id)
     {
@@ -226,7 +222,7 @@ public class AccountTests
             game.Run(0.5f);
 
             Assert.Equal(Scene.Main, SceneLoadManager.Instance.curScene);
-            Assert.Equal(new[] { Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Login_ParseLoginErr) }, Toasts());
+            Assert.Equal(new[] { Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Login_ParseLoginErr) }, Game.Toasts());
         }
     }
 
@@ -247,7 +243,7 @@ public class AccountTests
             var save = CloudSave("GID", "player-1");
             Assert.Equal(gold, save.Gold);
             Assert.Equal(Data.HonPoint, SavedAccount(save.AccData).HonPoint);
-            Assert.Contains("Signed in with Google Play.", Toasts());
+            Assert.Contains("Signed in with Google Play.", Game.Toasts());
             Assert.True(option.logoutObj.activeSelf);
             Assert.False(option.googlePlayLoginObj.activeSelf);
         }
@@ -299,8 +295,8 @@ public class AccountTests
 
                 option.OnClickDownloadData();
                 Game.Get<PopupOkCancelUI>().OnClickOk();
-                second.Run(3);
-                Assert.NotNull(Game.Get<LoginUI>());
+                // Main reloads; a hit-stop caught by the scene change slows the loader's scaled wait.
+                second.RunUntil(() => Game.Get<LoginUI>() != null, 20f);
                 Game.Get<LoginUI>().OnClickGuestLogin();
                 second.Run(3);
 
@@ -326,9 +322,8 @@ public class AccountTests
             int gold = Data.GetCurGold();
 
             option.OnClickLogIn();
-            game.Run(3);
+            game.RunUntil(() => Game.Get<LoginUI>() != null, 20f);
 
-            Assert.NotNull(Game.Get<LoginUI>());
             Assert.False(FB.IsLoggedIn);
             Assert.False(Data.IsSocialUser);
             Assert.Equal(0, Data.GetCurGold());

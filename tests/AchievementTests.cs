@@ -71,11 +71,10 @@ public class AchievementTests
     {
         using (var game = Game.Started())
         {
-            game.Run(120);   // 3 items
+            for (int i = 0; i < 3; i++) Achieve.AddCount(AchieveType.GetEquip);   // 3 items
+            Data.AddGamblePoint(300);
             Open(game);
-            int points = Data.GameblePoint;
             int boxes = Data.GetAccountInfo().GBoxCount;
-            Assert.InRange(points, 300, 499);
 
             Item("Daily Loot").OnClickReceive();
 

@@ -7,10 +7,6 @@ public class GambleTests
 {
     static GameDataManager Data { get { return SingletonLocal<GameDataManager>.Instance; } }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     // Monsters give gamble points: 1000 fill a box. Then the box button on the battle screen.
     static GambleUI OpenBox()
@@ -55,12 +51,12 @@ public class GambleTests
         using (var game = Game.Started())
         {
             Game.Get<GambleInfoUI>().OnClickGamble();
-            Assert.Contains("No gamble box yet. Defeat monsters to collect gamble points.", Toasts());
+            Assert.Contains("No gamble box yet. Defeat monsters to collect gamble points.", Game.Toasts());
 
             while (Data.GetInventoryCountCheck())
                 Data.CreateNewEquipItem(1001, null, TableData.Instance.FindItemNamingGradeForDifficulty(GradeType.Normal));
             OpenBox();
-            Assert.Contains("Your inventory is full.", Toasts());
+            Assert.Contains("Your inventory is full.", Game.Toasts());
             Assert.False(StageUIManger.Instance.IsShowUI(UIType.Gameble));
             Assert.Equal(1, Data.GetGambleBoxCount());
         }

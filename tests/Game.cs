@@ -2,6 +2,7 @@
 // host/Scenes.cs, frames on the virtual clock, and the handlers a player's taps would call.
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +55,20 @@ public class Game : IDisposable
     public void Run(float _seconds)
     {
         Engine.Run(_seconds);
+    }
+
+    // Runs frames until _done holds, for at most _seconds of game time (scene loads wait on scaled time).
+    public void RunUntil(Func<bool> _done, float _seconds = 60f)
+    {
+        for (float t = 0f; t < _seconds && !_done(); t += 0.1f)
+            Run(0.1f);
+        Assert.True(_done());
+    }
+
+    // The texts of the toasts on screen.
+    public static string[] Toasts()
+    {
+        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
     }
 
     public void Dispose()

@@ -6,10 +6,6 @@ public class MagicEnchantTests
 {
     static GameDataManager Data { get { return SingletonLocal<GameDataManager>.Instance; } }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     // A Tier 1 drop (2 sub-options, one free enchant, then 10 diamonds a roll), opened from its detail window.
     static MagicEnchantUI Open(out ulong _serial)
@@ -62,12 +58,12 @@ public class MagicEnchantTests
             ulong serial;
             var ui = Open(out serial);
             ui.OnClickEnchant();
-            Assert.Contains("Select an option to enchant first.", Toasts());
+            Assert.Contains("Select an option to enchant first.", Game.Toasts());
             Assert.Equal(1, Data.GetEquipmentItemInfo(serial).FreeEnchantRemainCount);
 
             Roll(ui, 0);
             Game.Get<MagicEnchantOptionSelectUI>().OnClickOk();
-            Assert.Contains("Choose one of the options.", Toasts());
+            Assert.Contains("Choose one of the options.", Game.Toasts());
             StageUIManger.Instance.HideUI(UIType.MagicEnchantOptionSelect);
 
             Data.AddCash(15);
@@ -76,7 +72,7 @@ public class MagicEnchantTests
             StageUIManger.Instance.HideUI(UIType.MagicEnchantOptionSelect);
 
             ui.OnClickEnchant();
-            Assert.Contains("Not enough diamonds.", Toasts());
+            Assert.Contains("Not enough diamonds.", Game.Toasts());
             Assert.False(StageUIManger.Instance.IsShowUI(UIType.MagicEnchantOptionSelect));
             Assert.Equal(5, Data.GetCurCash());
         }

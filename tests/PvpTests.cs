@@ -41,11 +41,6 @@ public class PvpTests
         return Ui<PvpMainUI>(UIType.PvpMain).targetListObjList.Last();
     }
 
-    // Runs frames until _done holds, for at most a minute of game time (scene loads wait on scaled time).
-    static void RunUntil(Game _game, Func<bool> _done)
-    {
-        for (int i = 0; i < 600 && !_done(); i++) _game.Run(0.1f);
-    }
 
     static bool InBattle()
     {
@@ -62,14 +57,14 @@ public class PvpTests
     static void Fight(Game _game)
     {
         LastRow().OnClickFightBtn();
-        RunUntil(_game, ResultShown);
+        _game.RunUntil(ResultShown);
         ExitToLobby(_game);
     }
 
     static void ExitToLobby(Game _game)
     {
         Ui<PvpResultUI>(UIType.PvpResult).OnClickExit();
-        RunUntil(_game, () => SceneLoadManager.Instance.curScene == Scene.StageBattle && StageUIManger.Instance.IsShowUI(UIType.PvpMain));
+        _game.RunUntil(() => SceneLoadManager.Instance.curScene == Scene.StageBattle && StageUIManger.Instance.IsShowUI(UIType.PvpMain));
         _game.Run(3);
     }
 
@@ -111,10 +106,6 @@ public class PvpTests
         return new ParseQuery<DbRanking>().WhereEqualTo("UserID", _userId).FirstAsync().Result.Rank;
     }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     // What the time server would answer once the clock has moved on by _span.
     static void ClockAhead(TimeSpan _span)
@@ -204,12 +195,12 @@ public class PvpTests
             int rank = int.Parse(row.rankLabel.text.Substring("Rank ".Length));
             string name = row.playerNameLabel.text;
             row.OnClickFightBtn();
-            RunUntil(game, () => SceneLoadManager.Instance.curScene == Scene.PvpBattle);
+            game.RunUntil(() => SceneLoadManager.Instance.curScene == Scene.PvpBattle);
             Assert.Equal(Scene.PvpBattle, SceneLoadManager.Instance.curScene);
             Assert.Equal(4, PvpDataManager.Instance.PvpData.TicketCount);
             string target = PvpDataManager.Instance.TargetInfo.UserID;
 
-            RunUntil(game, ResultShown);
+            game.RunUntil(ResultShown);
             var result = Ui<PvpResultUI>(UIType.PvpResult);
             Assert.True(result.gameObject.activeInHierarchy);
             Assert.Equal(rank.ToString(), result.rankLabel.text);
@@ -239,7 +230,7 @@ public class PvpTests
             game.Run(1);
             Ui<PvpUserInfoUI>(UIType.PvpUserInfo).OnClickClose();
             row.OnClickFightBtn();
-            RunUntil(game, InBattle);
+            game.RunUntil(InBattle);
             var target = Game.Get<BattlePvpManager>().target.stat;
             Assert.Equal(name, "Lv." + target.Level + " " + target.Name);
         }
@@ -255,7 +246,7 @@ public class PvpTests
             int honor = GameDataManager.Instance.HonorPoint;
             int rank = Rank(Me);
             LastRow().OnClickFightBtn();
-            RunUntil(game, InBattle);
+            game.RunUntil(InBattle);
 
             Game.Get<FuncButtonsUI>().OnClickGiveUp();
             var timer = Ui<PvpBattleUI>(UIType.PvpBattle).timerLabel;
@@ -268,7 +259,7 @@ public class PvpTests
 
             Game.Get<FuncButtonsUI>().OnClickGiveUp();
             GiveUpPopup().OnClickOk();
-            RunUntil(game, ResultShown);
+            game.RunUntil(ResultShown);
             Assert.True(ResultShown());
             Assert.Equal(15, Info(Me).BattlePoint);
             Assert.Equal(0, Info(Me).WinCount);
@@ -321,7 +312,7 @@ public class PvpTests
             LastRow().OnClickFightBtn();
             game.Run(2);
             Assert.Equal(Scene.StageBattle, SceneLoadManager.Instance.curScene);
-            Assert.Contains("Claim your ranking reward first.", Toasts());
+            Assert.Contains("Claim your ranking reward first.", Game.Toasts());
             Assert.Equal(tickets, PvpDataManager.Instance.PvpData.TicketCount);
 
             int cash = GameDataManager.Instance.GetCurCash();
@@ -332,7 +323,7 @@ public class PvpTests
             game.Run(1);
             Assert.Equal(cash + 10, GameDataManager.Instance.GetCurCash());       // Silver: 20 battle points
             Assert.Equal(honor + 15, GameDataManager.Instance.HonorPoint);
-            Assert.Contains("Reward received!", Toasts());
+            Assert.Contains("Reward received!", Game.Toasts());
             Assert.Equal(TimeManager.Instance.ToDay, Info(Me).SaveDateTime.Date);
 
             lobby.OnClickClose();
@@ -350,7 +341,7 @@ public class PvpTests
         using (var game = Game.Started())
         {
             Game.Get<FuncButtonsUI>().OnClickPvp();
-            Assert.Contains("Unlocks at hero level 5.", Toasts());
+            Assert.Contains("Unlocks at hero level 5.", Game.Toasts());
             Assert.False(StageUIManger.Instance.IsShowUI(UIType.PvpMain));
         }
     }
@@ -365,14 +356,14 @@ public class PvpTests
             LastRow().OnClickFightBtn();
             game.Run(2);
             Assert.Equal(Scene.StageBattle, SceneLoadManager.Instance.curScene);
-            Assert.Contains("Not enough battle tickets.", Toasts());
+            Assert.Contains("Not enough battle tickets.", Game.Toasts());
 
             ClockAhead(TimeSpan.FromSeconds(g_Arg.battleTicketGainTime));
             game.Run(1.1f);
             Assert.Equal(1, PvpDataManager.Instance.PvpData.TicketCount);
             Assert.Equal(1, lobby.TicketIconList.Count(t => t.gameObject.activeSelf));
             LastRow().OnClickFightBtn();
-            RunUntil(game, () => SceneLoadManager.Instance.curScene == Scene.PvpBattle);
+            game.RunUntil(() => SceneLoadManager.Instance.curScene == Scene.PvpBattle);
             Assert.Equal(Scene.PvpBattle, SceneLoadManager.Instance.curScene);
         }
     }

@@ -18,10 +18,6 @@ public class RewardTests
         File.WriteAllText(file, root.ToString());
     }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     static string[] Rewards()
     {
@@ -53,7 +49,7 @@ public class RewardTests
             Redeem("WELCOME");
             Redeem("NOSUCHCODE");
             Redeem("");
-            Assert.Equal(new[] { "You have already redeemed this coupon.", "Invalid coupon code.", "Invalid coupon code." }, Toasts());
+            Assert.Equal(new[] { "You have already redeemed this coupon.", "Invalid coupon code.", "Invalid coupon code." }, Game.Toasts());
             Assert.Equal(100, Data.GetCurCash());
         }
     }

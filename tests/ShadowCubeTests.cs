@@ -7,10 +7,6 @@ public class ShadowCubeTests
 {
     static GameDataManager Data { get { return SingletonLocal<GameDataManager>.Instance; } }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     // An equipment drop, made as the game makes drops: Lv.1 item 1001 (cube exp 10 x tier, needs 30 x tier, costs 100 x tier gold).
     static ulong Drop(TierType _tier)
@@ -99,7 +95,7 @@ public class ShadowCubeTests
             ulong item = Drop(TierType.Tier_1);
             StageUIManger.Instance.OnClickItemButton(item);
             Game.Get<ItemCompareUI>().itemInfoUI.OnClickShadowCube();
-            Assert.Contains("Unlocks at hero level 8.", Toasts());
+            Assert.Contains("Unlocks at hero level 8.", Game.Toasts());
             Assert.False(StageUIManger.Instance.IsShowUI(UIType.ShadowCube));
 
             Data.AddLevel(7);
@@ -108,18 +104,18 @@ public class ShadowCubeTests
             Data.SetItemLock(locked, true);
             Data.EquippedChange(worn);
             var cube = OpenWith(game, top);
-            Assert.Contains("This item is already at the highest tier.", Toasts());
+            Assert.Contains("This item is already at the highest tier.", Game.Toasts());
             Assert.Null(cube.destItem);
 
             cube.OnClickAuto();
-            Assert.Contains("Select the item to upgrade first.", Toasts());
+            Assert.Contains("Select the item to upgrade first.", Game.Toasts());
             Tap(cube, item);
             cube.OnClickPlay();
-            Assert.Contains("Add material items first.", Toasts());
+            Assert.Contains("Add material items first.", Game.Toasts());
             Tap(cube, locked);
-            Assert.Contains("Locked items cannot be used as material.", Toasts());
+            Assert.Contains("Locked items cannot be used as material.", Game.Toasts());
             Tap(cube, worn);
-            Assert.Contains("Equipped items cannot be used as material.", Toasts());
+            Assert.Contains("Equipped items cannot be used as material.", Game.Toasts());
             cube.OnClickAuto();                                // Auto passes over them too
             Assert.False(cube.inventoryListUI.GetItemButtonUI(locked).isSelected);
             Assert.False(cube.inventoryListUI.GetItemButtonUI(worn).isSelected);

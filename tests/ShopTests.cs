@@ -38,10 +38,6 @@ public class ShopTests
         _game.Run(0.1f);
     }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     static string[] Rewards()
     {
@@ -137,24 +133,24 @@ public class ShopTests
         {
             var shop = OpenTab("Gold");
             Buy(game, shop, "Pouch of Gold");
-            Assert.Contains("Not enough diamonds.", Toasts());
+            Assert.Contains("Not enough diamonds.", Game.Toasts());
             Assert.Equal(0, SingletonLocal<ShopDataManager>.Instance.GetHistoryCount(301));
 
             Data.AddGold(g_Arg.maxGold - 1000);
             Data.AddCash(10);
             Item(shop, "Pouch of Gold").OnClickPurchase();
-            Assert.Contains("You cannot hold any more gold.", Toasts());
+            Assert.Contains("You cannot hold any more gold.", Game.Toasts());
             Assert.Null(Game.Get<PopupPurchaseConfirmUI>());
 
             Buy(game, OpenTab("Hornor"), "Honor Diamonds");
-            Assert.Contains("Not enough honor.", Toasts());
+            Assert.Contains("Not enough honor.", Game.Toasts());
 
             Data.AddCash(590);
             shop = OpenTab("Etc");
             for (int i = 0; i < 6; i++) Buy(game, shop, "Gamble Box Slot");
             Assert.Equal(100, Data.GetCurCash());
             Assert.Equal(g_Arg.dftGambleBox + 5, Data.GambleBoxCountMax);
-            Assert.Contains(Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Shop_BuyCountLimit), Toasts());
+            Assert.Contains(Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Shop_BuyCountLimit), Game.Toasts());
             Assert.Equal("5 / 5", Item(shop, "Gamble Box Slot").timerLabel.text);
         }
     }
@@ -198,7 +194,7 @@ public class ShopTests
             Assert.Equal(new[] { "300" }, Rewards());
 
             Buy(game, shop, "No-Ads Pack");
-            Assert.Contains(Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Shop_BuyCountLimit), Toasts());
+            Assert.Contains(Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Shop_BuyCountLimit), Game.Toasts());
         }
     }
 
@@ -209,7 +205,7 @@ public class ShopTests
         {
             Game.Get<GoodsUI>().OnClickCashButton();
             var shop = Game.Get<ShopUI>();
-            game.Run(1f);
+            SingletonLocal<ShopDataManager>.Instance.UpdateAdTimer();   // the once-a-second ad check dates the new timer to today
             Item(shop, "Free Diamonds").OnClickShowAd();
             game.Run(0.1f);
             Assert.Equal(5, Data.GetCurCash());
@@ -225,7 +221,7 @@ public class ShopTests
 
             Item(shop, "Free Diamonds").OnClickShowAd();
             game.Run(0.1f);
-            Assert.Contains("Not enough gold.", Toasts());
+            Assert.Contains("Not enough gold.", Game.Toasts());
             Assert.Equal(5, Data.GetCurCash());
         }
     }
@@ -238,14 +234,14 @@ public class ShopTests
             Game.Get<GoodsUI>().OnClickCashButton();
             var shop = Game.Get<ShopUI>();
             var timer = SingletonLocal<ShopDataManager>.Instance.GetAdTimer(403);
-            game.Run(1f);
+            SingletonLocal<ShopDataManager>.Instance.UpdateAdTimer();
             for (int i = 0; i < 3; i++)
             {
                 Item(shop, "Free Diamonds").OnClickShowAd();
                 game.Run(0.1f);
                 // The cooldown's end dated into the past: the clock cannot move in-process.
                 timer.CoolTime = timer.CoolTime.AddSeconds(-timer.CoolTimeSec);
-                game.Run(1.1f);
+                SingletonLocal<ShopDataManager>.Instance.UpdateAdTimer();
             }
             Assert.Equal(15, Data.GetCurCash());
             Assert.False(timer.IsEnable);

@@ -20,18 +20,11 @@ public class StageBattleTests
 
     static string Indicator { get { return Ui<StageIndicatorUI>(UIType.StageIndicator).stageLabel.text; } }
 
-    // Runs frames until the condition holds, for at most _seconds of game time.
-    static void RunUntil(Game _game, Func<bool> _done, float _seconds = 60f)
-    {
-        for (float t = 0f; t < _seconds && !_done(); t += 0.1f)
-            _game.Run(0.1f);
-        Assert.True(_done());
-    }
 
     // Both sides attacking: the stage's name has faded and no story is playing.
     static void Fighting(Game _game)
     {
-        RunUntil(_game, () => Battle.state == BattleState.Battle && Battle.target.state == CharacterState.Attack);
+        _game.RunUntil(() => Battle.state == BattleState.Battle && Battle.target.state == CharacterState.Attack);
     }
 
     // The hero once lost to the boss of chapter 1: the fight-boss button takes him to it.
@@ -55,10 +48,6 @@ public class StageBattleTests
         return StageUI.skillButtonList.First(b => b.slotType == _slot);
     }
 
-    static string[] Toasts()
-    {
-        return UnityEngine.Object.FindObjectsOfType<TempPopup>().Select(t => t.messageLabel.text).ToArray();
-    }
 
     static PopupOkCancelUI OkCancel { get { return Game.Get<PopupOkCancelUI>(); } }
 
@@ -85,10 +74,10 @@ public class StageBattleTests
     {
         using (var game = Game.Started())
         {
-            RunUntil(game, () => Battle.target.stat.Type == CharacterType.MonsterElite);
+            game.RunUntil(() => Battle.target.stat.Type == CharacterType.MonsterElite);
             Assert.Equal(10, Stage.CurMonsterCount);
             Assert.StartsWith("Lv.1 Elite ", Battle.target.quickInfoUi.nameLabel.text);
-            RunUntil(game, () => Battle.state == BattleState.LevelUp);
+            game.RunUntil(() => Battle.state == BattleState.LevelUp);
             Fighting(game);
 
             Assert.Equal("1-2", Indicator);
@@ -113,8 +102,8 @@ public class StageBattleTests
             int count = Data.GetCurInvenCount();
             int potions = Data.GetItemDict().Values.Sum(i => i.Count);
 
-            RunUntil(game, () => Toasts().Contains("Your inventory is full."));
-            RunUntil(game, () => Stage.CurMonsterCount == 6);
+            game.RunUntil(() => Game.Toasts().Contains("Your inventory is full."));
+            game.RunUntil(() => Stage.CurMonsterCount == 6);
 
             Assert.Equal(count, Data.GetCurInvenCount());
             Assert.Equal(potions, Data.GetItemDict().Values.Sum(i => i.Count));
@@ -128,7 +117,7 @@ public class StageBattleTests
     {
         using (var game = Game.Started())
         {
-            RunUntil(game, () => StageUI.IsShowUI(UIType.ItemFastEquip));
+            game.RunUntil(() => StageUI.IsShowUI(UIType.ItemFastEquip));
             var popup = Ui<ItemFastEquipUI>(UIType.ItemFastEquip);
             ulong serial = popup.itemBtn.SerialNo;
             Assert.False(Data.IsEquipped(serial));
@@ -169,7 +158,7 @@ public class StageBattleTests
         {
             Fighting(game);
             Button(SkillSlotType.HpPotion).OnClick();
-            Assert.Contains("You have no potions left.", Toasts());
+            Assert.Contains("You have no potions left.", Game.Toasts());
             Assert.False(Battle.player.SkillDict[SkillSlotType.HpPotion].IsCoolTime);
 
             Data.CreateNewCosumeItem(2001, 1);
@@ -191,7 +180,7 @@ public class StageBattleTests
             Battle.player.stat.Mp = 5;
             Button(SkillSlotType.Skill2).OnClick();
 
-            Assert.Contains("Not enough MP.", Toasts());
+            Assert.Contains("Not enough MP.", Game.Toasts());
             Assert.Equal(5, Battle.player.stat.Mp);
             Assert.False(Battle.player.SkillDict[SkillSlotType.Skill2].IsCoolTime);
         }
@@ -208,7 +197,7 @@ public class StageBattleTests
             Button(SkillSlotType.Skill2).OnClick();
 
             Assert.Equal(30, Battle.player.stat.Mp);
-            Assert.Empty(Toasts());
+            Assert.Empty(Game.Toasts());
         }
     }
 
@@ -220,7 +209,7 @@ public class StageBattleTests
         using (var game = Game.Started())
         {
             FaceBoss(game);
-            RunUntil(game, () => Game.Get<FailUI>() != null);
+            game.RunUntil(() => Game.Get<FailUI>() != null);
             Assert.Equal("FAILED", Game.Get<FailUI>().GetComponentsInChildren<UILabel>()[0].text);
             Assert.Equal("1-1", Indicator);
 
@@ -241,7 +230,7 @@ public class StageBattleTests
             Data.deadCountInfo = new ClientStructure.DeadCountInfo { DeadCount = 2, SaveTime = DateTime.Now.AddDays(-1) };
             Data.SetLastClearChapter(3);
             StageUI.OnClickChangeChapter(3);     // Nightmare: its monsters beat a new hero
-            RunUntil(game, () => Battle.state == BattleState.Lose);
+            game.RunUntil(() => Battle.state == BattleState.Lose);
             Fighting(game);
 
             Assert.Equal("3-1", Indicator);
@@ -251,7 +240,7 @@ public class StageBattleTests
             Assert.Equal(1, Data.deadCountInfo.DeadCount);
             Game.Get<PopupShopSaleUI>().OnClose();
 
-            RunUntil(game, () => Battle.state == BattleState.Lose);
+            game.RunUntil(() => Battle.state == BattleState.Lose);
             Fighting(game);
             Assert.Equal(2, Data.deadCountInfo.DeadCount);
             Assert.Null(Game.Get<PopupShopSaleUI>());
@@ -264,7 +253,7 @@ public class StageBattleTests
         using (var game = Game.Started())
         {
             FaceBoss(game);
-            RunUntil(game, () => Battle.state == BattleState.Lose);
+            game.RunUntil(() => Battle.state == BattleState.Lose);
             Fighting(game);
             Assert.Equal("1-1", Indicator);
 
@@ -302,7 +291,7 @@ public class StageBattleTests
         using (var game = Game.Started())
         {
             BossNearlyBeaten(game);
-            RunUntil(game, () => Battle.chatDir.transform.Find("Chat_1_10_End").gameObject.activeSelf);
+            game.RunUntil(() => Battle.chatDir.transform.Find("Chat_1_10_End").gameObject.activeSelf);
             Fighting(game);
 
             Assert.Equal("2-1", Indicator);
@@ -322,7 +311,7 @@ public class StageBattleTests
         {
             Client.PlayerPref.Set("ShowReview", true);
             BossNearlyBeaten(game);
-            RunUntil(game, () => Indicator == "2-1");
+            game.RunUntil(() => Indicator == "2-1");
 
             Assert.Null(OkCancel);
         }
@@ -335,7 +324,7 @@ public class StageBattleTests
         {
             Data.SetLastClearChapter(2);
             BossNearlyBeaten(game);
-            RunUntil(game, () => Indicator == "1-1" && Battle.state == BattleState.Battle);
+            game.RunUntil(() => Indicator == "1-1" && Battle.state == BattleState.Battle);
 
             Assert.Equal(1, Data.GetPlayChapterId());
             Assert.Equal(2, Data.GetLastClearChapterID());
