@@ -123,14 +123,8 @@ public class EquipmentTests
     [Fact]
     public void AnotherPlayersItemShowsFromItsProfileComparedWithTheOwnEquippedOne()
     {
-        using (var game = new Game())
+        using (var game = Game.WithDummies())
         {
-            Engine.LoadScene("CreateDummy");
-            Engine.Frame();
-            Game.Get<CreateDummyScene>().OnClickStart();
-            game.Run(1);
-            Engine.Reset();
-            game.Start();
             Data.AddLevel(4);   // PvP opens at level 5
             var sword = Give(1001);
             SingletonLocal<GameManager>.Instance.EquippedChange(sword.SerialID);

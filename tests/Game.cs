@@ -36,6 +36,19 @@ public class Game : IDisposable
         return game;
     }
 
+    // The dummy-opponent tool run on this server file (CreateDummy scene), then the start.
+    public static Game WithDummies()
+    {
+        var game = new Game();
+        Engine.LoadScene("CreateDummy");
+        Engine.Frame();
+        Get<CreateDummyScene>().OnClickStart();
+        game.Run(1);
+        Engine.Reset();
+        game.Start();
+        return game;
+    }
+
     public void Start()
     {
         Engine.LoadScene("Logo");

@@ -13,13 +13,7 @@ public class PvpTests
     // (item tiers and hits roll on the clock, so which dummies are listed and how a fight goes are not seeded).
     static Game WithOpponents()
     {
-        var game = new Game();
-        Engine.LoadScene("CreateDummy");
-        Engine.Frame();
-        Game.Get<CreateDummyScene>().OnClickStart();
-        game.Run(1);
-        Engine.Reset();
-        game.Start();
+        var game = Game.WithDummies();
         GameDataManager.Instance.AddLevel(28);
         return game;
     }
