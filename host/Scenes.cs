@@ -230,8 +230,7 @@ public static class Scenes
         indicator.stageStepList = Many<Transform>(indicator, "Step", 10);
         add(UIType.StageIndicator, indicator, true);
         var funcs = Make<FuncButtonsUI>("FuncButtonsUI", uiRoot);
-        funcs.speedStepList = new List<GameObject>();
-        for (int i = 1; i <= 3; i++) funcs.speedStepList.Add(Empty("SpeedStep" + i, funcs.transform));
+        funcs.speedStepList = Many<Transform>(funcs, "SpeedStep", 3).ConvertAll(t => t.gameObject);
         Label(funcs.fightBossBtn, "BOSS");
         add(UIType.FuncButtons, funcs, true);
         add(UIType.GamebleInfo, Make<GambleInfoUI>("GambleInfoUI", uiRoot), true);
@@ -312,8 +311,7 @@ public static class Scenes
         add(UIType.Option, option, false);
         add(UIType.Tutorial, Make<TutorialUI>("TutorialUI", uiRoot), false);
         var pvpMain = Make<PvpMainUI>("PvpMainUI", uiRoot);
-        pvpMain.TiketObjList = new List<GameObject>();
-        for (int i = 1; i <= 5; i++) pvpMain.TiketObjList.Add(Empty("Ticket" + i, pvpMain.transform));
+        pvpMain.TiketObjList = Many<Transform>(pvpMain, "Ticket", 5).ConvertAll(t => t.gameObject);
         pvpMain.TicketIconList = Many<UISprite>(pvpMain, "TicketIcon", 5);
         Hide(pvpMain.rewardReceiveUI);   // shown when a daily reward is claimed
         add(UIType.PvpMain, pvpMain, false);

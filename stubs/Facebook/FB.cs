@@ -62,9 +62,7 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            string id = Environment.GetEnvironmentVariable("GAME_SOCIAL_ID");
-            if (string.IsNullOrEmpty(id))
-                id = "player-1";
+            string id = GooglePlayConnection.SocialId;
             Debug.Log("Facebook: logged in as " + id);
             AccessToken.CurrentAccessToken = new AccessToken { UserId = id, TokenString = "token-" + id };
             if (callback != null)

@@ -31,11 +31,19 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 
     public bool IsConnected { get; private set; }
 
+    // The player id both sign-in stand-ins (Google Play, Facebook) sign in as.
+    internal static string SocialId
+    {
+        get
+        {
+            string id = Environment.GetEnvironmentVariable("GAME_SOCIAL_ID");
+            return string.IsNullOrEmpty(id) ? "player-1" : id;
+        }
+    }
+
     public void Connect()
     {
-        string id = Environment.GetEnvironmentVariable("GAME_SOCIAL_ID");
-        if (string.IsNullOrEmpty(id))
-            id = "player-1";
+        string id = SocialId;
         Debug.Log("GooglePlay: connected as " + id);
         IsConnected = true;
         Singleton<GooglePlayManager>.Instance.player = new GooglePlayerTemplate { playerId = id };
