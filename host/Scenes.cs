@@ -1,6 +1,6 @@
 // Stands in for the engine scenes and prefabs (Unity's .unity and .prefab files are not here):
 // Register() tells the engine stand-in what each scene and prefab holds, through Engine.RegisterScene / RegisterPrefab.
-// Fields a blank child can fill are left to the stand-in (see DESIGN.md); this file sets only what a scene decides:
+// Fields a blank child can fill are left to the stand-in (see README.md, Stand-ins); this file sets only what a scene decides:
 // which objects exist and start hidden, the lists, counts, names and references the code relies on.
 using System;
 using System.Collections.Generic;
@@ -295,7 +295,7 @@ public static class Scenes
         add(UIType.MapSelect, map, false);
         var shop = Make<ShopUI>("ShopUI", uiRoot);
         foreach (var tab in new[] { "Package", "Equipment", "Gold", "Dia", "Hornor", "Etc" })
-            Toggle(shop, "Shop_" + tab + "_Tap", shop.toggleGroupID);
+            Toggle(shop, "Shop_" + tab + "_Tap", shop.toggleGroupID, tab == "Package").onChange = shop.OnClickTap;
         shop.honorPointLabel.transform.parent = shop.honorPointRoot.transform;   // the honor balance shows on the Honor tab only
         shop.honorPointRoot.SetActive(false);
         add(UIType.Shop, shop, false);

@@ -1398,6 +1398,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
         int gold = CalculateUtil.ShadowCubeCost(_dest);
         AddGold(-gold);
+        SaveAccountInfo();
 
         GameManager.Instance.SendLog(DataLogType.Try_Cube, gold.ToString());
         SaveEquipItemData();

@@ -96,6 +96,7 @@ public class GameManager : SingletonLocal<GameManager>
     {
         uint money = SingletonLocal<GameDataManager>.Instance.SellItem(_serialNo);
         SingletonLocal<GameDataManager>.Instance.AddGold((int)money);
+        SingletonLocal<GameDataManager>.Instance.SaveAccountInfo();
         SingletonLocal<StageUIManger>.Instance.UpdateInfo();
 
         SingletonLocal<StageUIManger>.Instance.ShowTempPopup(money.ToString("N0") + " " + SingletonLocal<LanguageManager>.Instance.GetStr(705));

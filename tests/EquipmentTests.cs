@@ -257,6 +257,9 @@ public class EquipmentTests
             Assert.False(Ui<ItemCompareUI>(UIType.ItemCompare).gameObject.activeSelf);
             Assert.Null(inventory.inventoryListUI.GetItemButtonUI(ring.SerialID));
             Assert.Equal("0/30", inventory.countLabel.text);
+
+            game.Restart();   // the sale's gold was saved with it
+            Assert.True(Data.GetCurGold() >= gold + 10);
         }
     }
 

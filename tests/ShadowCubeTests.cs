@@ -84,6 +84,10 @@ public class ShadowCubeTests
             Assert.Null(Data.GetEquipmentItemInfo(high));
             Assert.NotNull(Data.GetEquipmentItemInfo(low));
             Assert.Equal(TierType.Tier_3, Data.GetEquipmentItemInfo(target).Tier);
+
+            game.Restart();   // the charge was saved with the used materials
+            Assert.InRange(Data.GetCurGold(), gold - 300, gold - 1);
+            Assert.Null(Data.GetEquipmentItemInfo(high));
         }
     }
 

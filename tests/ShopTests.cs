@@ -56,7 +56,10 @@ public class ShopTests
     {
         using (var game = Game.Started())
         {
-            var shop = OpenTab("Package");
+            var menu = Game.Get<MainMenuUI>();
+            Tap(menu, "StoreButton", menu.OnClickMainMenu);
+            game.Run(0.1f);   // the first tab starts on
+            var shop = Game.Get<ShopUI>();
             Assert.True(SingletonLocal<StageUIManger>.Instance.IsShowUI(UIType.Shop));
             Assert.Equal(new[] { "Starter Pack", "No-Ads Pack", "Adventurer Pack" }, shop.itemObjList.Select(i => i.titleLabel.text));
             Assert.Equal("0.99", Item(shop, "Starter Pack").costLabel.text);

@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UIToggle: value, radio groups, the live-toggle registry (list) and the firing toggle (current).
+// Stand-in for NGUI's UIToggle: value, radio groups, the live-toggle registry (list), the firing toggle (current)
+// and the scene's On Value Change binding (onChange), fired at Start by a toggle that starts on.
 using UnityEngine;
 
 public class UIToggle : MonoBehaviour
@@ -9,7 +10,16 @@ public class UIToggle : MonoBehaviour
     public int group = 0;
     [SerializeField] bool mValue;
 
+    public System.Action onChange;
+
     public bool value { get { return mValue; } set { Set(value); } }
+
+    void Start()
+    {
+        if (!mValue || onChange == null) return;
+        current = this;
+        onChange();
+    }
 
     // Turning a grouped toggle on turns the other toggles of its group off.
     public void Set(bool state, bool notify = true)

@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object { }
     public class Font : Object { }
-    public class AudioClip : Object { }
     public class Shader : Object
     {
         public static Shader Find(string name) { return new Shader { name = name }; }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float deltaTime { get { return Engine.delta; } }
         public static float unscaledDeltaTime { get { return (float)Engine.Step; } }
         public static float realtimeSinceStartup { get { return (float)Engine.realTime; } }
-        public static float time { get { return (float)Engine.gameTime; } }
         public static float timeScale { get { return Engine.scale; } set { Engine.scale = value; } }
     }
 
@@ -155,7 +154,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
     }
 
