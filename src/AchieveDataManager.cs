@@ -107,6 +107,7 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
 
         //check daily day time
         CheckDailyTime();
+        timeNow = SingletonLocal<TimeManager>.Instance.Now;
 
         isInit = true;
         //make assure update
@@ -395,9 +396,9 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
         RewardInfo _result = new RewardInfo();
 
         //make sure you create it
-        if (!dailyDict.ContainsKey(dailyTblDict[ClientEnum.AchieveType.DayMissionCompleted].id))
+        if (!dailyDict.ContainsKey(dailyTblDict[_type].id))
         {
-            dailyDict.Add(dailyTblDict[ClientEnum.AchieveType.DayMissionCompleted].id, new AchieveInfo(_type));
+            dailyDict.Add(dailyTblDict[_type].id, new AchieveInfo(_type));
         }
 
         if (dailyDict[dailyTblDict[_type].id].Status == ClientEnum.AchieveStatus.RewardReady)

@@ -171,6 +171,10 @@ public class BattlePvpManager : BattleBase {
 
 	public override void CharacterDie ( CharacterBase _dieCharacter ) {
 		
+		if ( state != ClientEnum.BattleState.Battle ) {
+			return;
+		}
+
 		isUpdateTimer = false;
 	
 		if ( _dieCharacter == target) {
@@ -258,6 +262,7 @@ public class BattlePvpManager : BattleBase {
 	//TimeOver
 	protected IEnumerator TimeOverState () {
 
+		state = ClientEnum.BattleState.TimeOver;
 
 		player.NextState( CharacterState.Idle );
 		target.NextState( CharacterState.Idle );

@@ -375,9 +375,9 @@ public class BattleStageManager : BattleBase
 
     private bool CheckDead()
     {
-        int saveDay = SingletonLocal<GameDataManager>.Instance.deadCountInfo.SaveTime.Day;
+        System.DateTime saveDay = SingletonLocal<GameDataManager>.Instance.deadCountInfo.SaveTime.Date;
         System.DateTime now = SingletonLocal<TimeManager>.Instance.Now;
-        if (saveDay != now.Day)
+        if (saveDay != now.Date)
         {
             SingletonLocal<GameDataManager>.Instance.deadCountInfo = new ClientStructure.DeadCountInfo();
             SingletonLocal<GameDataManager>.Instance.deadCountInfo.SaveTime = SingletonLocal<TimeManager>.Instance.Now;

@@ -94,7 +94,7 @@ public class CalculateUtil
 
             var rate = ElementDamageRate(_stat.EleDamageArr[i], eleType, _info.Target.stat.ElementType);
             _info.EleDamageArr[i]
-                = _stat.EleDamageArr[i] * rate * _info.Target.stat.EleDamageRedRateArr[i];
+                = _stat.EleDamageArr[i] * rate * (1 - _info.Target.stat.EleDamageRedRateArr[i]);
             if(tempVal < _info.EleDamageArr[i])
             {
                 _info.EleType = eleType;
@@ -142,9 +142,8 @@ public class CalculateUtil
 
     public static bool ProbPercent(float _val)
     {
-        var random = new System.Random(System.DateTime.Now.Millisecond);
-        var randomPercent = random.Next(0, 100) * 0.01f;
-        if (randomPercent <= _val)
+        var randomPercent = UnityEngine.Random.Range(0, 100) * 0.01f;
+        if (randomPercent < _val)
         {
             return true;
         }
@@ -212,6 +211,8 @@ public class CalculateUtil
     private static Dictionary<ClientEnum.ModType, ClientStructure.ValMod> compareSumDict = CreateEmptyDict();
     private static Dictionary<ClientEnum.ModType, ClientStructure.ValMod> compareSetDict = CreateEmptyDict();
     private static Dictionary<ClientEnum.ModType, ClientStructure.ValMod> levelUp = CreateEmptyDict();
+    private static double[] compareEleDamageArr = new double[(int)ClientEnum.ElementType.Max];         // 비교용 속성별 피해량 (실제 스탯은 건드리지 않음)
+    private static double[] compareEleDamageRedRateArr = new double[(int)ClientEnum.ElementType.Max];  // 비교용 속성별 피해 감소율
 
     public static double HeroItemCompareStat(ClientStructure.StatBase _stat, ClientStructure.EquipmentItem _dest)
     {
@@ -399,17 +400,17 @@ public class CalculateUtil
         compareFinalDict[ClientEnum.ModType.lightRedRate]._val
             = compareSumDict[ClientEnum.ModType.lightRedRate]._val;
 
-        _stat.EleDamageArr[(int)ClientEnum.ElementType.Fire] = compareFinalDict[ClientEnum.ModType.fireDmg]._val;
-        _stat.EleDamageArr[(int)ClientEnum.ElementType.Ice] = compareFinalDict[ClientEnum.ModType.iceDmg]._val;
-        _stat.EleDamageArr[(int)ClientEnum.ElementType.Wind] = compareFinalDict[ClientEnum.ModType.windDmg]._val;
-        _stat.EleDamageArr[(int)ClientEnum.ElementType.Dark] = compareFinalDict[ClientEnum.ModType.darkDmg]._val;
-        _stat.EleDamageArr[(int)ClientEnum.ElementType.Light] = compareFinalDict[ClientEnum.ModType.lightDmg]._val;
+        compareEleDamageArr[(int)ClientEnum.ElementType.Fire] = compareFinalDict[ClientEnum.ModType.fireDmg]._val;
+        compareEleDamageArr[(int)ClientEnum.ElementType.Ice] = compareFinalDict[ClientEnum.ModType.iceDmg]._val;
+        compareEleDamageArr[(int)ClientEnum.ElementType.Wind] = compareFinalDict[ClientEnum.ModType.windDmg]._val;
+        compareEleDamageArr[(int)ClientEnum.ElementType.Dark] = compareFinalDict[ClientEnum.ModType.darkDmg]._val;
+        compareEleDamageArr[(int)ClientEnum.ElementType.Light] = compareFinalDict[ClientEnum.ModType.lightDmg]._val;
 
-        _stat.EleDamageRedRateArr[(int)ClientEnum.ElementType.Fire] = compareFinalDict[ClientEnum.ModType.fireRedRate]._val;
-        _stat.EleDamageRedRateArr[(int)ClientEnum.ElementType.Ice] = compareFinalDict[ClientEnum.ModType.iceRedRate]._val;
-        _stat.EleDamageRedRateArr[(int)ClientEnum.ElementType.Wind] = compareFinalDict[ClientEnum.ModType.windRedRate]._val;
-        _stat.EleDamageRedRateArr[(int)ClientEnum.ElementType.Dark] = compareFinalDict[ClientEnum.ModType.darkRedRate]._val;
-        _stat.EleDamageRedRateArr[(int)ClientEnum.ElementType.Light] = compareFinalDict[ClientEnum.ModType.lightRedRate]._val;
+        compareEleDamageRedRateArr[(int)ClientEnum.ElementType.Fire] = compareFinalDict[ClientEnum.ModType.fireRedRate]._val;
+        compareEleDamageRedRateArr[(int)ClientEnum.ElementType.Ice] = compareFinalDict[ClientEnum.ModType.iceRedRate]._val;
+        compareEleDamageRedRateArr[(int)ClientEnum.ElementType.Wind] = compareFinalDict[ClientEnum.ModType.windRedRate]._val;
+        compareEleDamageRedRateArr[(int)ClientEnum.ElementType.Dark] = compareFinalDict[ClientEnum.ModType.darkRedRate]._val;
+        compareEleDamageRedRateArr[(int)ClientEnum.ElementType.Light] = compareFinalDict[ClientEnum.ModType.lightRedRate]._val;
 
         // 스테이지 피해
         compareFinalDict[ClientEnum.ModType.stageDmg]._val
@@ -743,8 +744,7 @@ public class CalculateUtil
         var result = CreateEmptyDict();
 
         result = CombineDicts(
-            _stat.TableStatDict,
-            _stat.BuffDict
+            _stat.TableStatDict
         );
 
         _stat.EleDamageArr[(int)_stat.ElementType] = result[ClientEnum.ModType.atk]._val * _stat.EleRate;

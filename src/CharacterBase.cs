@@ -451,7 +451,7 @@ public class CharacterBase : MonoBehaviour
     {
         if (battleMgr != null)
         {
-            if (target.state == ClientEnum.CharacterState.Die)
+            if (state == ClientEnum.CharacterState.Die)
             {
                 return;
             }
@@ -498,7 +498,7 @@ public class CharacterBase : MonoBehaviour
     {
         if (quickInfoUi != null)
         {
-            if (stat.Type < ClientEnum.CharacterType.Warlock)
+            if (stat.Type <= ClientEnum.CharacterType.Warlock)
             {
                 Destroy(quickInfoUi.gameObject);
             }

@@ -11,6 +11,6 @@ public class CharacterMonster : CharacterBase
     {
         stat.Level = UnityEngine.Random.Range(SingletonLocal<BattleDataManager>.Instance.curStageTbl.monsterLvMin, SingletonLocal<BattleDataManager>.Instance.curStageTbl.monsterLvMax+1);
         stat.ElementType = (ClientEnum.ElementType)SingletonLocal<BattleDataManager>.Instance.curStageTbl.monsterElement;
-        base.InitStat();
+        base.InitStat(isUpdateHp);
     }
 }

@@ -95,6 +95,7 @@ public class CharacterSkinHandler : MonoBehaviour
 
         PartsInfo helmet = new PartsInfo();
         helmet.IndexList.Add(skeleton.FindSlotIndex("head"));
+        headIndex = skeleton.FindSlotIndex("head");
         helmet.AttNameList.Add("head1");
         partsInfoDict.Add(EquipmentType.Helmet, helmet);
 
@@ -252,6 +253,9 @@ public class CharacterSkinHandler : MonoBehaviour
         var newSkin = new Skin("repack skin");
         newSkin.Append(skeleton.Data.DefaultSkin);
         newSkin.Append(customSkin);
+        // 이전 아틀라스 텍스쳐와 메테리얼 해제
+        if (runtimeMaterial != null) Destroy(runtimeMaterial);
+        if (runtimeAtlas != null) Destroy(runtimeAtlas);
         newSkin = newSkin.GetRepackedSkin(newSkin.Name, sourceMaterial, out runtimeMaterial, out runtimeAtlas);
         skeleton.SetSkin(newSkin);
         skeleton.SetSlotsToSetupPose();

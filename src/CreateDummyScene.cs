@@ -155,6 +155,7 @@ public class CreateDummyScene : MonoBehaviour
            
             Task rankSave = ranking.SaveAsync();
             yield return StartCoroutine(Waiting(rankSave));
+            if(IsSuccess(rankSave) == false) yield break;
 
             Debug.Log("CreateDummy Complete - " + info.FightPower.ToString());
 
@@ -210,7 +211,7 @@ public class CreateDummyScene : MonoBehaviour
         tbl.randomOption_plusRatio = 1.0f;
         tbl.randomOption_rateRatio = 1.0f;
 
-        ClientStructure.EquipmentItem newItem = SingletonLocal<GameDataManager>.Instance.CreateNewEquipItem(_id, _stat, tbl, ClientEnum.GradeType.None, 1, false, ClientEnum.TierType.Tier_0, false);
+        ClientStructure.EquipmentItem newItem = SingletonLocal<GameDataManager>.Instance.CreateNewEquipItem(_id, _stat, tbl, ClientEnum.GradeType.None, 1, false, tier, false);
         return newItem;
     }
 

@@ -56,7 +56,7 @@ public class DBManager : SingletonLocal<DBManager>
     public void Init()
     {
         string serverAddress = string.Empty;
-        serverAddress = "http://parse.example/parse/" + packageName;
+        serverAddress = "https://parse.example/parse/" + packageName;
 
         ParseClient.Initialize(new ParseClient.Configuration
         {
@@ -225,6 +225,7 @@ public class DBManager : SingletonLocal<DBManager>
     public void GoogleLogin(Action<ClientEnum.ErrorMessage, ClientStructure.SocialLoginResult> _onCallback)
     {
         OnSocialLoginResult = _onCallback;
+        GooglePlayConnection.ActionConnectionResultReceived -= GoogleLoginCallBack;
         GooglePlayConnection.ActionConnectionResultReceived += GoogleLoginCallBack;
         if (Singleton<GooglePlayConnection>.Instance.IsConnected)
         {
@@ -254,7 +255,7 @@ public class DBManager : SingletonLocal<DBManager>
     public bool IsFBLogin()
     {
         if (FB.IsInitialized == false)
-            return true;
+            return false;
 
         return FB.IsLoggedIn;
     }
@@ -334,6 +335,8 @@ public class DBManager : SingletonLocal<DBManager>
     {
         if (result.Error != null)
         {
+            if (OnSocialLoginResult != null)
+                OnSocialLoginResult(ClientEnum.ErrorMessage.Login_GetUserIdErr, null);
         }
         else if (result.ResultDictionary != null && result.ResultDictionary.ContainsKey("id"))
         {
@@ -1006,7 +1009,8 @@ public class DBManager : SingletonLocal<DBManager>
             Task targetTask = targetRank.SaveAsync();
 
             yield return StartCoroutine(Waiting(playerTask));
-            if (!IsSuccess(playerTask))
+            yield return StartCoroutine(Waiting(targetTask));
+            if (!IsSuccess(playerTask) || !IsSuccess(targetTask))
             {
                 _onFinish(ClientEnum.ErrorMessage.Pvp_SaveRankingFail, null);
                 yield break;
@@ -1052,6 +1056,10 @@ public class DBManager : SingletonLocal<DBManager>
             {
                 _onFinish(ClientEnum.ErrorMessage.Pvp_SaveUserInfoFail, null);
             }
+        }
+        else
+        {
+            _onFinish(ClientEnum.ErrorMessage.Error, null);
         }
 
         yield return 0;

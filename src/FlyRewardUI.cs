@@ -18,7 +18,7 @@ public class FlyRewardUI : MonoBehaviour
     public UIWidget flyWidget;
     public List<PatternSet> patternList;
 
-    public Rect screenRect = new Rect(0, 0, Screen.width, Screen.height);
+    public Rect screenRect;
 
     public float speed = 8f;
     public float acceleration = 30f;

@@ -14,6 +14,8 @@ public class FuncButtonsUI : MonoBehaviour
 
     public UISprite pvpLockSprite;
 
+    int gameSpeedStep = 1;
+
     void Start()
     {
         achieveAlramIconSprite.gameObject.SetActive(false);
@@ -21,7 +23,8 @@ public class FuncButtonsUI : MonoBehaviour
 
     public void OnClickGameSpeed()
     {
-        SingletonLocal<GameManager>.Instance.GoBoss();
+        gameSpeedStep = SingletonLocal<TimeScaleManager>.Instance.UpdateGameSpeed(gameSpeedStep);
+        UpdateGameSpeed(gameSpeedStep);
     }
 
     public void OnClickAchivement()

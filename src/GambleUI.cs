@@ -66,6 +66,7 @@ public class GambleUI : MonoBehaviour
 
 			goldButton.gameObject.SetActive(false);
 			cashButton.gameObject.SetActive(false);
+			adButton.gameObject.SetActive(false);
 		}
 		else
 		{

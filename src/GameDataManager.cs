@@ -571,7 +571,9 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                 case ClientEnum.ShopRewardType.Item:
                     Table.tbl_Item itemTbl = TableData.Instance.FindItem(_list[i].ItemID);
 
-                    if(itemTbl.itemType == (int)ClientEnum.ItemType.Consumable) {
+                    if(itemTbl == null) {
+                        isFail = true;
+                    } else if(itemTbl.itemType == (int)ClientEnum.ItemType.Consumable) {
                         ClientStructure.ItemInfoBase itemInfo = CreateNewCosumeItem(_list[i].ItemID, _list[i].Count);
 
                         if (itemInfo == null) {
@@ -1564,7 +1566,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         if(_params != null) {
             for (int i = 0; i < _params.Length; i++) {
                 for (int j = 0; j < newAlramDict[_type].Count; j++) {
-                    if(newAlramDict[_type][j].Val == _params[i]) {
+                    if(newAlramDict[_type][j].Val.Equals(_params[i])) {
                         return;
                     }
                 }
@@ -1616,7 +1618,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
             if(_list != null) {
                 for (int i = 0; i < newAlramDict[_type].Count; i++) {
                     for (int j = 0; j < _list.Length; j++) {
-                        if (newAlramDict[_type][i] == _list[j]) {
+                        if (newAlramDict[_type][i].Val.Equals(_list[j])) {
                             newAlramDict[_type][i].State = ClientEnum.NewAlramState.RemoveReady;
                         }
                     }
@@ -1789,7 +1791,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         }
 
         // 날짜가 바뀌었으면 카운트 초기화
-        if (deadCountInfo.SaveTime.Day != SingletonLocal<TimeManager>.Instance.Now.Day) {
+        if (deadCountInfo.SaveTime.Date != SingletonLocal<TimeManager>.Instance.Now.Date) {
             deadCountInfo.DeadCount = 0;
             deadCountInfo.IsReady = true;
             SaveDeadCount();

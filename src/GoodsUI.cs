@@ -27,6 +27,10 @@ public class GoodsUI : MonoBehaviour {
             prevGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
             goldTween.DORestart(false);
         }
+        else
+        {
+            prevGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
+        }
     }
 
     public void OnClickGoldButton()

@@ -28,7 +28,7 @@ public class LanguageManager : SingletonLocal<LanguageManager>
 
     public void UpdateTip()
     {
-        if (strIdList != null)
+        if (strIdList != null && strIdList.Count > 0)
         {
             int randomid = Random.Range(0, strIdList.Count);
             tipStr = GetStr(strIdList[randomid]);

@@ -107,6 +107,7 @@ public class MagicEnchantOptionListUI : MonoBehaviour
 					DestroyImmediate(list[i].gameObject);
 				}
 			}
+			list.Clear();
 		}
 	}
 	

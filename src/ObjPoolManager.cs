@@ -100,6 +100,8 @@ public class ObjPoolManager : SingletonLocal<ObjPoolManager> {
             poolObj.isReady = false;
 
             poolObj.obj = GameObject.Instantiate<GameObject>(PoolDict[_type][0].obj);
+            if (_type == ClientEnum.ObjPoolType.GameblePointFx)
+                poolObj.obj.GetComponent<GuidedMove>().OnComplete = OnGameblePointFxComplete;
             Util.ChangeParent(_parent, poolObj.obj.transform);
             poolObj.obj.SetActive(false);
 

@@ -42,10 +42,10 @@ public class PlayerInfoUI : MonoBehaviour, ClientInterface.UIInterface
   public void OnEnable()
   {
     SingletonLocal<GameDataManager>.Instance.RemoveAlram(NewAlarmType.EnableStatLevelUp, null);
-    UpdateInfo(SingletonLocal<BattleDataManager>.Instance.playerStat);
 
     if(SingletonLocal<BattleDataManager>.Instance.playerStat != null )
     {     
+      UpdateInfo(SingletonLocal<BattleDataManager>.Instance.playerStat);
       characterViewr.UpdateParts(SingletonLocal<BattleDataManager>.Instance.playerStat.EquippedItemList, false);
     }   
   }
@@ -124,6 +124,10 @@ public class PlayerInfoUI : MonoBehaviour, ClientInterface.UIInterface
       if(x.sortNum < y.sortNum)
       {
         return -1;
+      }
+      else if(x.sortNum > y.sortNum)
+      {
+        return 1;
       }
       else
       {

@@ -16,14 +16,14 @@ public class PopupManager : SingletonLocal<PopupManager>
     public ShopResultUI resultUI;
     public PopupShopSaleUI shopSaleUI;
 
-	//큐로 Back키 누르면 순서대로 감
-	public Queue<PopupBase> objQ = new Queue<PopupBase>();
+	//스택으로 Back키 누르면 마지막에 연 팝업부터 닫음
+	public Stack<PopupBase> objQ = new Stack<PopupBase>();
 
     public void Start()
     {
         DontDestroyOnLoad(this);
         ShowLoading(false);
-        objQ = new Queue<PopupBase>();
+        objQ = new Stack<PopupBase>();
     }
 
 
@@ -72,7 +72,7 @@ public class PopupManager : SingletonLocal<PopupManager>
         Client.Util.ChangeParent(transform, ui.transform, false);
         ui.Init(_title, _desc, _btn, _ok);
         ui.gameObject.SetActive(true);
-        objQ.Enqueue(ui);
+        objQ.Push(ui);
         return ui;
     }
 
@@ -82,7 +82,7 @@ public class PopupManager : SingletonLocal<PopupManager>
         Client.Util.ChangeParent(transform, ui.transform, false);
         ui.Init(_title, _desc, _ok, _cancel);
         ui.gameObject.SetActive(true);
-        objQ.Enqueue(ui);
+        objQ.Push(ui);
         return ui;
     }
 
@@ -92,41 +92,41 @@ public class PopupManager : SingletonLocal<PopupManager>
         Client.Util.ChangeParent(transform, ui.transform, false);
         ui.Init(_tbl, _ok, _cancel);
         ui.gameObject.SetActive(true);
-        objQ.Enqueue(ui);
+        objQ.Push(ui);
     }
 
     public void ShowCouponPopup()
     {
         popupCoupon.gameObject.SetActive(true);
         popupCoupon.Init();
-        objQ.Enqueue(popupCoupon);
+        objQ.Push(popupCoupon);
     }
     public void ShowCouponResultPopup(CouponServerData.Reward[] _list)
     {
         resultUI.gameObject.SetActive(true);
         resultUI.InitCouponReward(_list);
-        objQ.Enqueue(resultUI);
+        objQ.Push(resultUI);
     }
 
     public void ShowAdRewardPopup(ClientStructure.ShopResultInfo _info)
     {
         resultUI.gameObject.SetActive(true);
         resultUI.InitAdReward(_info);
-        objQ.Enqueue(resultUI);
+        objQ.Push(resultUI);
     }
 
     public void ShowRestRewardPopup(int _count)
     {
         resultUI.gameObject.SetActive(true);
         resultUI.InitRestReward(_count);
-        objQ.Enqueue(resultUI);
+        objQ.Push(resultUI);
     }
 
 	public void ShowLikeRewardPopup(int _count)
 	{
 		resultUI.gameObject.SetActive(true);
 		resultUI.InitLikeReward(_count);
-		objQ.Enqueue(resultUI);
+		objQ.Push(resultUI);
 	}
 
 
@@ -150,7 +150,7 @@ public class PopupManager : SingletonLocal<PopupManager>
 		if (panel != null)
 			panel.depth = panel.depth + objQ.Count;
 
-		objQ.Enqueue(ui);
+		objQ.Push(ui);
 	}
 
   
@@ -159,13 +159,13 @@ public class PopupManager : SingletonLocal<PopupManager>
         resultUI.gameObject.SetActive(true); 
          
         resultUI.Init(_tblID ,_list, _onClickOk);
-        objQ.Enqueue(resultUI);
+        objQ.Push(resultUI);
     }
     public void ShowShopSale(int _tblID, Action _onClose)
     {
         shopSaleUI.gameObject.SetActive(true);
         shopSaleUI.Init(_tblID, _onClose);
-        objQ.Enqueue(shopSaleUI);
+        objQ.Push(shopSaleUI);
     }
 
     public void HideShopSale()
@@ -195,10 +195,14 @@ public class PopupManager : SingletonLocal<PopupManager>
 
     public bool OnBackBtn()
     {
+        // 자기 버튼으로 이미 닫힌 팝업은 건너뜀
+        while (objQ.Count > 0 && (objQ.Peek() == null || !objQ.Peek().gameObject.activeSelf))
+            objQ.Pop();
         if (objQ.Count > 0) {
-			PopupBase obj = objQ.Dequeue();
+			PopupBase obj = objQ.Peek();
             if (!obj.isBackKey)
                 return false;
+            objQ.Pop();
 
             if (obj.isDestroy)
             {

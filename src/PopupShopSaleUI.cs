@@ -25,6 +25,8 @@ public class PopupShopSaleUI : PopupBase
     {
       onClose();
     }
+    onClose = null;
+    gameObject.SetActive(false);
   }
 
   public void OnDisable()

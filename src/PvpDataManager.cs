@@ -84,7 +84,7 @@ public class PvpDataManager : SingletonLocal<PvpDataManager>
 
         list.Sort(delegate(string x, string y)
             {
-                return RankUserDict[x].Ranking >= RankUserDict[y].Ranking ? 1 : -1;
+                return RankUserDict[x].Ranking.CompareTo(RankUserDict[y].Ranking);
             });
 
         return list;

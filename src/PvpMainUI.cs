@@ -191,6 +191,10 @@ public class PvpMainUI : MonoBehaviour
       {
         return -1;
       }
+      else if(x.Ranking > y.Ranking)
+      {
+        return 1;
+      }
       else
       {
         return 0;

@@ -156,5 +156,6 @@ public class QuickInfoUI : MonoBehaviour
             if (addValueList[i] == null) continue;
             SingletonLocal<ObjPoolManager>.Instance.ReturnObj(ClientEnum.ObjPoolType.AddValueLabelUI, addValueList[i]);
         }
+        addValueList.Clear();
     }
 }

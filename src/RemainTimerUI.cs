@@ -38,7 +38,7 @@ public class RemainTimerUI : MonoBehaviour {
             remainSec -= (long)elapsedDeltaTime;
             elapsedDeltaTime = 0f;
 
-            var timeSpan = System.TimeSpan.FromSeconds(SingletonLocal<AchieveDataManager>.Instance.dailyUpdateTimerTick);
+            var timeSpan = System.TimeSpan.FromSeconds(remainSec);
             timeLabel.text = string.Format("{0:D2}:{1:D2}:{2:D2}", timeSpan.Hours, timeSpan.Minutes, timeSpan.Seconds);
         }
     }

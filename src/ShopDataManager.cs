@@ -323,6 +323,11 @@ public class ShopDataManager : SingletonLocal<ShopDataManager>
             }
         }
         #endregion
+        // 패키지 정보가 없으면 비용을 받기 전에 실패
+        if (_tbl.reward_packageId != 0 && SingletonLocal<TableData>.Instance.FindShopPackage(_tbl.reward_packageId) == null)
+        {
+            resultMsg = ClientEnum.ErrorMessage.Error;
+        }
         #region Buy Count Limit
         int buyCount = GetHistoryCount(_tbl.id);
         if (_tbl.buy_limitCount != 0 && buyCount >= _tbl.buy_limitCount)

@@ -212,6 +212,7 @@ public class ShopResultUI : PopupBase
 				rsc = inventory;
 				break;
 			}
+			if(rsc == null) continue;
 
 			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
@@ -259,6 +260,7 @@ public class ShopResultUI : PopupBase
 				rsc = inventory;
 				break;
 			}
+			if(rsc == null) continue;
 			
 			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
@@ -273,8 +275,9 @@ public class ShopResultUI : PopupBase
 
 		if(titleLabel != null) {
 			int id = 733;
-			if(_list != null && _list.Length >= 1 && int.TryParse(_list[0].compDesc, out id)){
-
+			int descId;
+			if(_list != null && _list.Length >= 1 && int.TryParse(_list[0].compDesc, out descId)){
+				id = descId;
 			}
 			titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(id);
 		}

@@ -49,7 +49,7 @@ public class SkillButtonUI : MonoBehaviour
 	}
 
 	public void UpdateCoolTimeInfo(SkillCoolTimeInfo _coolInfo){
-		if(_coolInfo.SlotType != info.SlotType){
+		if(_coolInfo.SlotType != slotType){
 			return;
 		}
 
@@ -61,7 +61,7 @@ public class SkillButtonUI : MonoBehaviour
 	}
 
 	public void SetEnable(SkillCoolTimeInfo _coolInfo, bool _isEnable){
-		if(_coolInfo.SlotType != info.SlotType){
+		if(_coolInfo.SlotType != slotType){
 			return;
 		}
 

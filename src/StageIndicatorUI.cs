@@ -42,7 +42,8 @@ public class StageIndicatorUI : MonoBehaviour
 
 		//인디 아이콘 보여줌
 		int index = monsterCount - 1;
-		if(index >= 0 && index < stageStepList.Count){
+		if(index >= 0 && index < stageStepList.Count &&
+			(prevIndiTween == null || prevIndiTween.transform.parent != stageStepList[index].transform)){
 			CreateIndicateIcon(stageStepList[index].transform, monsterCount == 10);
 		}
 

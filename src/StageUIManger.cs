@@ -73,7 +73,8 @@ public class StageUIManger : SingletonLocal<StageUIManger> {
 			battleManager != null && battleManager.player != null) {
 			GetUI<StagePlayerInfoUI>(UIType.StagePlayerInfo).UpdateInfo(battleManager.player.stat);
 		}
-		if (UIManager.Instance.IsShow(UIType.PlayerInfo)) {
+		if (UIManager.Instance.IsShow(UIType.PlayerInfo) &&
+			battleManager != null && battleManager.player != null) {
 			GetUI<PlayerInfoUI>(UIType.PlayerInfo).UpdateInfo(battleManager.player.stat);
 		}
 		if (UIManager.Instance.IsShow(UIType.Inventory)) {
@@ -81,7 +82,8 @@ public class StageUIManger : SingletonLocal<StageUIManger> {
 		}
 		if(skillButtonList != null)
 		{
-			InitPlayerSkill(battleManager.player);
+			if (battleManager != null && battleManager.player != null)
+				InitPlayerSkill(battleManager.player);
 			for (int i = 0; i < skillButtonList.Count; ++i) {
 				skillButtonList[i].UpdateInfo();
 			}

@@ -67,11 +67,12 @@ public class TimeManager : SingletonLocal<TimeManager>
 
     IEnumerator getServerTime()
     {
+        WWW _req = null;
         try
         {
             string _url = "http://time.service.example/GetServerTimer";
 
-            WWW _req = new WWW(_url);
+            _req = new WWW(_url);
 
             yield return _req;
 
@@ -89,12 +90,14 @@ public class TimeManager : SingletonLocal<TimeManager>
             }
             JSONObject _jsonFirst = _json["Item"][0];
             string _strServerTime = _jsonFirst["servertime"].str;
-            mServerTime = System.DateTime.Parse(_strServerTime);
+            mServerTime = System.DateTime.Parse(_strServerTime, System.Globalization.CultureInfo.InvariantCulture);
             mLocalTime = System.DateTime.Now;
             mIsSuccess = true;
         }
         finally
         {
+            if (_req != null)
+                _req.Dispose();
             if (!mIsSuccess)
             {
                 if (tryCnt > 0)

@@ -94,7 +94,7 @@ public class UIManager : SingletonLocal<UIManager>
 
     public ManagedObject GetUIObjectItem(int index)
     {
-        if (managedObjList == null || index > managedObjList.Count)
+        if (managedObjList == null || index >= managedObjList.Count)
             return null;
 
         return managedObjList[index];
@@ -102,7 +102,7 @@ public class UIManager : SingletonLocal<UIManager>
 
     public void SetUIObjectItem(int index, ManagedObject obj)
     {
-        if (managedObjList == null || index > managedObjList.Count)
+        if (managedObjList == null || index >= managedObjList.Count)
             return;
 
         ManagedObject _mo = new ManagedObject();
@@ -132,7 +132,7 @@ public class UIManager : SingletonLocal<UIManager>
 	// UI 시각화 상태
 	public bool IsShow(UIType index)
     {
-		if (!ExistUI(index)) return false;
+		if (!ExistUI(index) || _uiDict[index] == null) return false;
 
 		return _uiDict[index].activeSelf;
 	}

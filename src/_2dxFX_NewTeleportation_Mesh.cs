@@ -264,6 +264,8 @@ public class _2dxFX_NewTeleportation_Mesh : MonoBehaviour {
 		if(ForceMaterial == null)
 		{
 			ActiveChange = true;
+			if(tempMaterial != null)
+				DestroyImmediate(tempMaterial);
 			tempMaterial = new Material (Shader.Find (shader));
 			tempMaterial.hideFlags = HideFlags.None;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -28,14 +29,15 @@ public class AccountTests
         return game;
     }
 
-    // The table address pointed at a server on this machine: it answers the files it holds, 404 otherwise, and notes what was asked.
+    // A server address (the table address unless named) pointed at a server on this machine: it answers the files it holds,
+    // 404 otherwise, and notes what was asked.
     class TableServer : IDisposable
     {
         readonly HttpListener listener = new HttpListener();
         public readonly Dictionary<string, string> Files = new Dictionary<string, string>();
         public readonly List<string> Asked = new List<string>();
 
-        public TableServer()
+        public TableServer(string _address = "https://tables.example/shadowhunter/TableData/")
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
@@ -44,7 +46,7 @@ public class AccountTests
             listener.Prefixes.Add(prefix);
             listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();
-            Environment.SetEnvironmentVariable("GAME_WWW_REDIRECT", "https://tables.example/shadowhunter/TableData/=" + prefix);
+            Environment.SetEnvironmentVariable("GAME_WWW_REDIRECT", _address + "=" + prefix);
         }
 
         void Serve()
@@ -183,6 +185,29 @@ public class AccountTests
             game.Restart();
 
             Assert.Equal(900, SingletonLocal<TableData>.Instance.FindHeroLevel(1).hp);
+        }
+    }
+
+    [Fact]
+    public void OnResumeTheServerTimeIsReadTheSameUnderAThaiCalendar()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        using (var game = Game.Started())
+        using (var server = new TableServer("http://time.service.example/"))
+        {
+            server.Files["GetServerTimer"] = "{\"Item\":[{\"servertime\":\"2030-01-15 10:00:00\"}]}";
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            try
+            {
+                Engine.Pause(true);
+                Engine.Pause(false);
+                game.RunUntil(() => TimeManager.Instance.isSuccess, 5);
+                Assert.Equal(new DateTime(2030, 1, 15), TimeManager.Instance.ToDay);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 

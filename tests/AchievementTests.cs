@@ -59,6 +59,7 @@ public class AchievementTests
             int gold = Data.GetCurGold();
 
             Assert.Equal(0, Achieve.ReceiveDailyReward(AchieveType.KillMonster).Count);
+            Assert.Equal(0, Achieve.ReceiveDailyReward(AchieveType.Gamble).Count);     // not counted yet today
             Assert.Equal(0, Achieve.ReceiveAchieveReward(AchieveType.KillMonster).Count);
 
             Assert.Equal(gold, Data.GetCurGold());

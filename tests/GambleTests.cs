@@ -125,6 +125,26 @@ public class GambleTests
     }
 
     [Fact]
+    public void AnItemAtTheTopTierOffersNoUpgradeNotEvenByVideo()
+    {
+        using (var game = Game.Started())
+        {
+            var gamble = OpenBox();
+            var info = Data.LoadGambleInfo();
+            info.IsAdEnable = true;             // a failed gold upgrade offered the video
+            Data.SaveGambleData(info);
+            gamble.Init();
+            Assert.True(gamble.adButton.gameObject.activeSelf);
+            info.ItemInfo.Tier = TierType.Tier_12;
+            Data.SaveGambleData(info);
+            gamble.Init();
+
+            Assert.False(gamble.goldButton.gameObject.activeSelf || gamble.cashButton.gameObject.activeSelf || gamble.adButton.gameObject.activeSelf);
+            Assert.False(gamble.nextItemInfoUI.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
     public void WithoutEnoughGoldOrDiamondsTheUpgradeOffersTheShop()
     {
         using (var game = Game.Started())

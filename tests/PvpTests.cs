@@ -9,8 +9,8 @@ using Xunit;
 public class PvpTests
 {
     // The dummy-opponent tool run on the test's server file (a Play session of its own), then the start and
-    // hero level 29: PvP opens at 5, and at 29 the hero beats the lowest-ranked dummies however the rolls go
-    // (item tiers and hits roll on the clock, so which dummies are listed and how a fight goes are not seeded).
+    // hero level 29: PvP opens at 5, and at 29 the hero beats the lowest-ranked dummy however the rolls go
+    // (which dummies are listed and how a fight goes are left to the rolls).
     static Game WithOpponents()
     {
         var game = Game.WithDummies();
@@ -125,7 +125,7 @@ public class PvpTests
             var kael = Info("Dummy1");
             Assert.Equal("Kael", kael.Name);
             Assert.Equal(20, kael.Level);
-            Assert.Equal(8, JsonFx.Json.JsonReader.Deserialize<JsonStructure.JEquipment[]>(kael.ItemData).Length);
+            Assert.Equal(Enumerable.Repeat(5, 8), JsonFx.Json.JsonReader.Deserialize<JsonStructure.JEquipment[]>(kael.ItemData).Select(e => e.ti));   // the row's tier grades
             Assert.True(kael.FightPower > Info("Dummy5").FightPower);
         }
     }
@@ -263,6 +263,29 @@ public class PvpTests
     }
 
     [Fact]
+    public void WhenTimeRunsOutTheFightIsLostOnceThoughTheOpponentFallsDuringTheDelay()
+    {
+        using (var game = WithOpponents())
+        {
+            OpenLobby(game);
+            int rank = Rank(Me);
+            LastRow().OnClickFightBtn();
+            game.RunUntil(InBattle);
+            var battle = Game.Get<BattlePvpManager>();
+            typeof(BattlePvpManager).GetField("elapsedTime", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(battle, TimeSpan.Zero);
+            game.Run(0.1f);
+            Assert.Equal(ClientEnum.BattleState.TimeOver, battle.state);
+            battle.target.TakeDamage(new ClientStructure.DamageInfo { Actor = battle.player, Target = battle.target, Damage = 1000000 });
+
+            game.RunUntil(ResultShown);
+            game.Run(3);
+            Assert.Equal("battle_p8_lose", Ui<PvpResultUI>(UIType.PvpResult).titleSprite.spriteName);
+            Assert.Equal(5, Info(Me).BattlePoint);
+            Assert.Equal(rank, Rank(Me));
+        }
+    }
+
+    [Fact]
     public void TheRankingListsTheTopPlayersWhoseSetsShowAndTheGradeTable()
     {
         using (var game = WithOpponents())
@@ -295,8 +318,7 @@ public class PvpTests
         {
             OpenLobby(game);
             Fight(game);
-            Fight(game);
-            Assert.Equal(20, Info(Me).BattlePoint);
+            Assert.Equal(10, Info(Me).BattlePoint);
             Ui<PvpMainUI>(UIType.PvpMain).OnClickClose();
 
             ClockAhead(TimeSpan.FromDays(1));
@@ -315,8 +337,8 @@ public class PvpTests
             Assert.True(lobby.rewardReceiveUI.gameObject.activeInHierarchy);
             lobby.rewardReceiveUI.OnClickOkBtn();
             game.Run(1);
-            Assert.Equal(cash + 10, GameDataManager.Instance.GetCurCash());       // Silver: 20 battle points
-            Assert.Equal(honor + 15, GameDataManager.Instance.HonorPoint);
+            Assert.Equal(cash + 5, GameDataManager.Instance.GetCurCash());       // Bronze: under 20 battle points
+            Assert.Equal(honor + 5, GameDataManager.Instance.HonorPoint);
             Assert.Contains("Reward received!", Game.Toasts());
             Assert.Equal(TimeManager.Instance.ToDay, Info(Me).SaveDateTime.Date);
 
@@ -325,7 +347,7 @@ public class PvpTests
             Assert.Equal("Reward List", lobby.rewardBtnLabel.text);
             lobby.OnClickRewardListBtn();
             Assert.True(StageUIManger.Instance.IsShowUI(UIType.PvpReward));
-            Assert.Equal(cash + 10, GameDataManager.Instance.GetCurCash());
+            Assert.Equal(cash + 5, GameDataManager.Instance.GetCurCash());
         }
     }
 

@@ -51,6 +51,11 @@ public class RewardTests
             Redeem("");
             Assert.Equal(new[] { "You have already redeemed this coupon.", "Invalid coupon code.", "Invalid coupon code." }, Game.Toasts());
             Assert.Equal(100, Data.GetCurCash());
+
+            // an item reward, which the coupon does not name: only the gold shows
+            Serve("coupons", "{'GEAR': [{'compIdx': 7, 'compCnt': 1, 'compDesc': 'Item'}, {'compIdx': 1, 'compCnt': 50, 'compDesc': 'Gold'}]}");
+            Redeem("GEAR");
+            Assert.Equal(new[] { "50" }, Rewards());
         }
     }
 
@@ -142,6 +147,17 @@ public class RewardTests
             Assert.Equal(gold, Data.GetCurGold());
             Assert.Null(Game.Get<ShopResultUI>());
         }
+        using (var game = new Game())
+        {
+            Engine.LoadScene("Logo");
+            Engine.Frame();
+            Game.Get<LogoScene>().OnClickSecurityMain();
+            Game.Get<LogoScene>().OnClickSecurityPopupOk();
+            game.RunUntil(() => SingletonLocal<AchieveDataManager>._instance != null, 5);
+            Engine.Pause(true);      // before the game's first once-a-second refresh
+            Engine.Pause(false);
+            Assert.Equal(0, Data.GetCurGold());
+        }
     }
 
     [Fact]
@@ -149,7 +165,7 @@ public class RewardTests
     {
         using (var game = new Game())
         {
-            Serve("timeEvents", "[{'compList': [{'compIdx': 2, 'compCnt': 20, 'compDesc': '733'}]}]");
+            Serve("timeEvents", "[{'compList': [{'compIdx': 2, 'compCnt': 20, 'compDesc': 'Gift'}, {'compIdx': 7, 'compCnt': 1, 'compDesc': 'Item'}]}]");
             game.Start();
             Assert.Equal(20, Data.GetCurCash());
             Assert.Equal("Reward received!", Game.Get<ShopResultUI>().titleLabel.text);

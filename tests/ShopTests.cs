@@ -155,6 +155,12 @@ public class ShopTests
             Assert.Equal(g_Arg.dftGambleBox + 5, Data.GambleBoxCountMax);
             Assert.Contains(Client.Util.GetErrorMessage(ClientEnum.ErrorMessage.Shop_BuyCountLimit), Game.Toasts());
             Assert.Equal("5 / 5", Item(shop, "Gamble Box Slot").timerLabel.text);
+
+            TableData.Instance.FindShop(103).reward_packageId = 99;     // the Adventurer Pack's row points past the package table
+            Data.AddCash(300);
+            Buy(game, OpenTab("Package"), "Adventurer Pack");
+            Assert.Equal(400, Data.GetCurCash());
+            Assert.Contains("Something went wrong.", Game.Toasts());
         }
     }
 

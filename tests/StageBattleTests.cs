@@ -129,6 +129,12 @@ public class StageBattleTests
             Assert.False(StageUI.IsShowUI(UIType.ItemFastEquip));
             StageUI.ShowFastEquipUI(serial);      // no better than what is worn now
             Assert.False(StageUI.IsShowUI(UIType.ItemFastEquip));
+
+            // a candidate with fire damage is only compared: the hero's own element damage stays
+            var candidate = Data.CreateNewEquipItem(Data.GetEquipmentItemInfo(serial).ItemTblId, Stage.playerStat, Stage.curItemNamingGradeTbl, GradeType.None, 1, false);
+            candidate.SubOptList.Add(new ClientStructure.ValMod { Type = ModType.fireDmg, _val = 50 });
+            StageUI.ShowFastEquipUI(candidate.SerialID);
+            Assert.Equal(0, Stage.playerStat.EleDamageArr[(int)ElementType.Fire]);
         }
     }
 
@@ -148,6 +154,11 @@ public class StageBattleTests
             Assert.EndsWith(" s", Button(SkillSlotType.Skill2).remainSecLabel.text);
             Button(SkillSlotType.Skill2).OnClick();
             Assert.Equal(20, Battle.player.stat.Mp);
+
+            // the skill's armor break lowers the monster's defence once
+            var monster = Battle.target.stat;
+            game.RunUntil(() => monster.BuffDict[ModType.def]._val != 0, 3);
+            Assert.Equal(monster.TableStatDict[ModType.def]._val + monster.BuffDict[ModType.def]._val, monster.FinalDict[ModType.def]._val, 3);
         }
     }
 
@@ -283,6 +294,72 @@ public class StageBattleTests
         }
     }
 
+    [Fact]
+    public void TheSpeedButtonStepsTheGameSpeedAndStartsNoBossFight()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            Data.FailedBossChapterID = 1;
+            var funcs = Ui<FuncButtonsUI>(UIType.FuncButtons);
+            funcs.OnClickGameSpeed();
+            Assert.Equal(2f, Time.timeScale);
+            Assert.Equal(new[] { false, true, false }, funcs.speedStepList.Select(o => o.activeSelf));
+            funcs.OnClickGameSpeed();
+            Assert.Equal(3f, Time.timeScale);
+            funcs.OnClickGameSpeed();
+            Assert.Equal(1f, Time.timeScale);
+
+            game.Run(0.1f);
+            Assert.Equal(CharacterType.MonsterNormal, Battle.target.stat.Type);
+            Assert.Equal(1, Stage.CurStageIndex);
+        }
+    }
+
+    // ---- damage rules ---------------------------------------------------------------------------------
+
+    [Fact]
+    public void AMonsterHitAgainAfterItsDeathDiesOnce()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            var monster = Battle.target;
+            Func<int> kills = () => { var hunt = SingletonLocal<AchieveDataManager>.Instance.GetDailyInfo(1); return hunt == null ? 0 : hunt.Count; };
+            int before = kills();
+            var hit = new ClientStructure.DamageInfo { Actor = Battle.player, Target = monster, Damage = 1000000 };
+            monster.TakeDamage(hit);
+            monster.TakeDamage(hit);     // a hit already in flight
+            game.RunUntil(() => Battle.target != monster && Battle.state == BattleState.Battle);
+
+            Assert.Equal(before + 1, kills());
+        }
+    }
+
+    [Fact]
+    public void ResistanceCutsElementDamageAndCritAndBlockRollApart()
+    {
+        using (var game = Game.Started())
+        {
+            Fighting(game);
+            var hero = Battle.player;
+            var monster = Battle.target;
+            hero.stat.EleDamageArr[(int)ElementType.Fire] = 100;
+            monster.stat.ElementType = ElementType.Fire;
+            monster.stat.EleDamageRedRateArr[(int)ElementType.Fire] = 0;
+            Assert.Equal(100, CalculateUtil.CalculateDamage(hero, monster).EleDamage, 3);
+            monster.stat.EleDamageRedRateArr[(int)ElementType.Fire] = 0.25;
+            Assert.Equal(75, CalculateUtil.CalculateDamage(hero, monster).EleDamage, 3);
+
+            hero.stat.FinalDict[ModType.criRate]._val = 0.5;
+            monster.stat.FinalDict[ModType.blcRate]._val = 0.5;
+            var hits = Enumerable.Range(0, 100).Select(i => CalculateUtil.CalculateDamage(hero, monster)).ToList();
+            Assert.Contains(hits, h => h.IsCri != h.IsBlock);
+            hero.stat.FinalDict[ModType.criRate]._val = 0;
+            Assert.DoesNotContain(Enumerable.Range(0, 300).Select(i => CalculateUtil.CalculateDamage(hero, monster)), h => h.IsCri);
+        }
+    }
+
     // ---- chapters: clearing, choosing on the map, the review prompt ----------------------------------
 
     [Fact]
@@ -299,6 +376,7 @@ public class StageBattleTests
             Assert.Equal(2, Data.GetPlayChapterId());
             Assert.Equal(0, Data.FailedBossChapterID);
             Assert.True(Data.storyDict[10].Ending);
+            Assert.Null(Data.GetNewAlram(NewAlarmType.ChapterOpen));    // entered, so no longer new
             Assert.Equal("Enjoying Shadow Hunter?", OkCancel.titleLabel.text);
             Assert.Contains("OpenURL market://details?id=com.example.shadowhunter", Printed(OkCancel.OnClickOk));
         }
@@ -396,6 +474,24 @@ public class StageBattleTests
             Assert.Contains("BC21ADLib: exit ad", Printed(() => PressBack(game)));
             Assert.Null(OkCancel);
             Assert.False(Engine.QuitRequested);
+        }
+    }
+
+    [Fact]
+    public void TheBackKeyClosesTheNewestPopupAndSkipsOnesClosedByTheirButtons()
+    {
+        using (var game = Game.Started())
+        {
+            PopupManager.Instance.ShowOkCancelPopup("First", "", null);
+            PopupManager.Instance.ShowOkCancelPopup("Second", "", null);
+            PressBack(game);
+            Assert.Equal("First", OkCancel.titleLabel.text);
+
+            PopupManager.Instance.ShowOkCancelPopup("Third", "", null);
+            UnityEngine.Object.FindObjectsOfType<PopupOkCancelUI>().Single(p => p.titleLabel.text == "Third").OnClickCancel();
+            game.Run(0.1f);
+            PressBack(game);
+            Assert.Null(OkCancel);
         }
     }
 

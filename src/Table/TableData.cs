@@ -444,7 +444,7 @@ public class TableData : SingletonLocal<TableData>
 				}
 				if (fieldInfo.FieldType==typeof(float))
 				{
-						float value = float.Parse(iter.value);
+						float value = float.Parse(iter.value, System.Globalization.CultureInfo.InvariantCulture);
 						fieldInfo.SetValue(null,value);
 				}
 				else if (fieldInfo.FieldType==typeof(int))

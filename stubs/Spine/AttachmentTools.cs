@@ -17,8 +17,9 @@ namespace Spine.Unity.Modules.AttachmentTools
         public static Skin GetRepackedSkin(this Skin o, string newName, Material materialPropertySource,
             out Material outputMaterial, out Texture2D outputTexture, int maxAtlasSize = 1024, int padding = 2)
         {
-            outputMaterial = materialPropertySource;
-            outputTexture = null;
+            // a new material and atlas texture each call, as the runtime's repack makes
+            outputMaterial = materialPropertySource != null ? new Material(materialPropertySource.shader) : null;
+            outputTexture = new Texture2D(maxAtlasSize, maxAtlasSize);
             if (o == null) return null;
             var skin = new Skin(newName);
             skin.Append(o);

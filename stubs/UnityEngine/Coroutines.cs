@@ -44,7 +44,7 @@ namespace UnityEngine
 
     // A real HTTP GET, done before the constructor returns. GAME_WWW_REDIRECT ("prefix=replacement", several split by ';')
     // rewrites the start of a URL, e.g. to point a server at this machine.
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -68,6 +68,9 @@ namespace UnityEngine
             catch (Exception e) { error = (e.InnerException ?? e).Message; }
             isDone = true;
         }
+
+        // The response is read and released in the constructor: nothing is left to free.
+        public void Dispose() { }
 
         static string Redirect(string url)
         {
