@@ -95,7 +95,7 @@ public class CharacterSkinHandler : MonoBehaviour
 
         PartsInfo helmet = new PartsInfo();
         helmet.IndexList.Add(skeleton.FindSlotIndex("head"));
-        headIndex = skeleton.FindSlotIndex("head");
+        headIndex = helmet.IndexList[0];
         helmet.AttNameList.Add("head1");
         partsInfoDict.Add(EquipmentType.Helmet, helmet);
 

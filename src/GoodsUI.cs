@@ -24,13 +24,9 @@ public class GoodsUI : MonoBehaviour {
 
         if (prevGold < SingletonLocal<GameDataManager>.Instance.GetCurGold())
         {
-            prevGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
             goldTween.DORestart(false);
         }
-        else
-        {
-            prevGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
-        }
+        prevGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
     }
 
     public void OnClickGoldButton()

@@ -487,8 +487,7 @@ public class StageBattleTests
             PressBack(game);
             Assert.Equal("First", OkCancel.titleLabel.text);
 
-            PopupManager.Instance.ShowOkCancelPopup("Third", "", null);
-            UnityEngine.Object.FindObjectsOfType<PopupOkCancelUI>().Single(p => p.titleLabel.text == "Third").OnClickCancel();
+            PopupManager.Instance.ShowOkCancelPopup("Third", "", null).OnClickCancel();
             game.Run(0.1f);
             PressBack(game);
             Assert.Null(OkCancel);
