@@ -98,7 +98,7 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
             {
                 achieveDict.Add(achieveTblList[i].id, new AchieveInfo((ClientEnum.AchieveType)achieveTblList[i].type));
 
-                if (achieveTblList[i].type == 1)
+                if (achieveTblList[i].type == (int)ClientEnum.AchieveType.HeroLevel)
                 {
                     achieveDict[achieveTblList[i].id].Level = 2;
                 }
@@ -405,19 +405,19 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
         {
             dailyDict[dailyTblDict[_type].id].Status = ClientEnum.AchieveStatus.Complete;
 
-            if (dailyTblDict[_type].rewardType == 1) //gold
+            if (dailyTblDict[_type].rewardType == (int)ClientEnum.RewardType.Gold) //gold
             {
                 _result.Type = ClientEnum.RewardType.Gold;
                 _result.Count = dailyTblDict[_type].rewardCost;
                 SingletonLocal<GameDataManager>.Instance.AddGold(dailyTblDict[_type].rewardCost);
             }
-            else if (dailyTblDict[_type].rewardType == 2) //cash
+            else if (dailyTblDict[_type].rewardType == (int)ClientEnum.RewardType.Cash) //cash
             {
                 _result.Type = ClientEnum.RewardType.Cash;
                 _result.Count = dailyTblDict[_type].rewardCost;
                 SingletonLocal<GameDataManager>.Instance.AddCash(dailyTblDict[_type].rewardCost);
             }
-            else if (dailyTblDict[_type].rewardType == 3) //g point
+            else if (dailyTblDict[_type].rewardType == (int)ClientEnum.RewardType.GamblePoint) //g point
             {
                 _result.Type = ClientEnum.RewardType.GamblePoint;
                 _result.Count = dailyTblDict[_type].rewardCost;
@@ -452,19 +452,19 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
             achieveDict[_targetLine.id].Status = ClientEnum.AchieveStatus.Complete;
             int _reward = _targetLine.rewardCost_basic + (achieveDict[_targetLine.id].Level - 1) * _targetLine.rewardCost_level;
 
-            if (_targetLine.rewardType == 1) // gold
+            if (_targetLine.rewardType == (int)ClientEnum.RewardType.Gold) // gold
             {
                 _result.Type = ClientEnum.RewardType.Gold;
                 _result.Count = _reward;
                 SingletonLocal<GameDataManager>.Instance.AddGold(_reward);
             }
-            else if (_targetLine.rewardType == 2) // cash
+            else if (_targetLine.rewardType == (int)ClientEnum.RewardType.Cash) // cash
             {
                 _result.Type = ClientEnum.RewardType.Cash;
                 _result.Count = _reward;
                 SingletonLocal<GameDataManager>.Instance.AddCash(_reward);
             }
-            else if (_targetLine.rewardType == 3) // g point
+            else if (_targetLine.rewardType == (int)ClientEnum.RewardType.GamblePoint) // g point
             {
                 _result.Type = ClientEnum.RewardType.GamblePoint;
                 _result.Count = _reward;

@@ -23,17 +23,17 @@ public class AchievementItemUI : MonoBehaviour
     {
 	dayMissionTbl = _tbl;
 	titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(_tbl.name);
-	if (_tbl.rewardType == 1)
+	if (_tbl.rewardType == (int)RewardType.Gold)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_5;
 		rewardIconSprite.spriteName = "icon_gold";
 	    }
-	else if (_tbl.rewardType == 2)
+	else if (_tbl.rewardType == (int)RewardType.Cash)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_3;
 		rewardIconSprite.spriteName = "icon_diamond";
 	    }
-	else if(_tbl.rewardType == 3)
+	else if(_tbl.rewardType == (int)RewardType.GamblePoint)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_7;
 		rewardIconSprite.spriteName = "perspective-dice-six-faces-one";
@@ -48,17 +48,17 @@ public class AchievementItemUI : MonoBehaviour
     {
 	achieveTbl = _tbl;
 	titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(_tbl.name);
-	if (_tbl.rewardType == 1)
+	if (_tbl.rewardType == (int)RewardType.Gold)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_5;
 		rewardIconSprite.spriteName = "icon_gold";
 	    }
-	else if (_tbl.rewardType == 2)
+	else if (_tbl.rewardType == (int)RewardType.Cash)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_3;
 		rewardIconSprite.spriteName = "icon_diamond";
 	    }
-	else if(_tbl.rewardType == 3)
+	else if(_tbl.rewardType == (int)RewardType.GamblePoint)
 	    {
 		rewardBgSprite.color = SingletonLocal<ColorPrefab>.Instance.tier_7;
 		rewardIconSprite.spriteName = "perspective-dice-six-faces-one";

@@ -24,7 +24,7 @@ public class CharacterPlayerBase : CharacterBase
     // 자동 스킬 사용 시 타입별 사용 스킬 슬롯 정보 동적 계산 불가
     private float autoSkilltimeDelta;
     private float autoSkillDelay;
-    private List<int> autoSkillTypeList = new List<int>()  { 3, 4, 5 };
+    private List<int> autoSkillTypeList = new List<int>()  { (int)SkillSlotType.Skill2, (int)SkillSlotType.Skill3, (int)SkillSlotType.Skill4 };
     #endregion
 
     ///////////////////////////////////////////////////////////////////////////////////////////////

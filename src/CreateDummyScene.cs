@@ -110,7 +110,7 @@ public class CreateDummyScene : MonoBehaviour
             DummyInfo info = new DummyInfo
             {
                 UserID = "Dummy" + iter.id,
-                CharType = 1,
+                CharType = (int)ClientEnum.CharacterType.MagicSword,
                 Name = iter.name,
                 Level = iter.level,
                 StatLevel = JsonWriter.Serialize(statDict),

@@ -50,7 +50,7 @@ public class GameManager : SingletonLocal<GameManager>
 
     IEnumerator AdTimer()
     {
-        yield return new WaitForSeconds(900);
+        yield return new WaitForSeconds(g_Arg.midAdLimitTime);
         isAdReady = true;
     }
 
@@ -58,7 +58,7 @@ public class GameManager : SingletonLocal<GameManager>
     {
         if (isAdReady && !SingletonLocal<GameDataManager>.Instance.GetAccountInfo().IsRemoveAd)
         {
-            if (SingletonLocal<GameDataManager>.Instance.GetCurLevel() >= 15)
+            if (SingletonLocal<GameDataManager>.Instance.GetCurLevel() >= g_Arg.midAdLimitLevel)
             {
                 BC21ADLib.ReqADMid(BC21ADLib.AniType.none);
             }

@@ -123,7 +123,7 @@ public class ItemSellInfoUI : MonoBehaviour {
     void LoadSelectInfo()
     {
         curLevel = Client.PlayerPref.GetInt(pref_Level, 10);
-        curTier = (ClientEnum.TierType)Client.PlayerPref.GetInt(pref_Tier, 3);
-        curGrade = (ClientEnum.GradeType)Client.PlayerPref.GetInt(pref_Grade, 1);
+        curTier = (ClientEnum.TierType)Client.PlayerPref.GetInt(pref_Tier, (int)ClientEnum.TierType.Tier_3);
+        curGrade = (ClientEnum.GradeType)Client.PlayerPref.GetInt(pref_Grade, (int)ClientEnum.GradeType.Normal);
     }
 }

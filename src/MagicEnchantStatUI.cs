@@ -67,7 +67,7 @@ public class MagicEnchantStatUI : MonoBehaviour
 		string tempEndValue = string.Empty;
 		Table.tbl_ItemNamingGrade gradeInfo = SingletonLocal<TableData>.Instance.FindItemNamingGradeForDifficulty(_item.Grade);
 		
-		if((int)tempMod.VarType == 0 && info.intValue != null)
+		if(tempMod.VarType == ClientEnum.ValueModuleVarType.Value && info.intValue != null)
 		{
 			tempMod._val = info.intValue[0];
 			tempMod = SingletonLocal<GameDataManager>.Instance.SetTierGradeValueRatio(tempMod, gradeInfo, _item.Tier, true);

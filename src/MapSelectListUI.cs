@@ -41,7 +41,7 @@ public class MapSelectListUI : MonoBehaviour
             }
         }
 
-        if (_tbl.difficulty != 1)
+        if (_tbl.difficulty != (int)ClientEnum.GradeType.Normal)
         {
             backSprite.color = SingletonLocal<ColorPrefab>.Instance.GetGradeColor((ClientEnum.GradeType)_tbl.difficulty);
         }

@@ -289,7 +289,7 @@ public class OptionUI : MonoBehaviour
     {
         if (SingletonLocal<GameDataManager>.Instance.IsKakaoStory == false)
         {
-            Application.OpenURL("https://story.example/ch/game");
+            Application.OpenURL(kakaoStoryURL);
 
             SingletonLocal<GameDataManager>.Instance.IsKakaoStory = true;
             SingletonLocal<GameDataManager>.Instance.AddCash(50);
@@ -305,7 +305,7 @@ public class OptionUI : MonoBehaviour
     {
         if (SingletonLocal<GameDataManager>.Instance.IsKakaoPlus == false)
         {
-            Application.OpenURL("https://plus.example/channel");
+            Application.OpenURL(kakaoPlusURL);
 
             SingletonLocal<GameDataManager>.Instance.IsKakaoPlus = true;
             SingletonLocal<GameDataManager>.Instance.AddCash(50);

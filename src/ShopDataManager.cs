@@ -370,7 +370,7 @@ public class ShopDataManager : SingletonLocal<ShopDataManager>
             return;
         }
         #region Adbrix
-        if (tbl_Shop.cost_currencyType == 4)
+        if (tbl_Shop.cost_currencyType == (int)ClientEnum.ShopCostType.Cash)
         {
             // KRW 원화 분류값 (소수점 없음)
             IgaworksUnityPluginAOS.Adbrix.purchase(string.Empty, _product.product_id, SingletonLocal<LanguageManager>.Instance.GetStr(tbl_Shop.name), (double)tbl_Shop.cost_currencyValue, 1, IgaworksUnityPluginAOS.Adbrix.Currency.KR_KRW, SingletonLocal<DBManager>.Instance.GetUserID());

@@ -212,7 +212,7 @@ public class ShopListUI : MonoBehaviour
 	
 	public void OnClickPurchase()
 	{
-		if(tblData.reward_currencyType == 1)
+		if(tblData.reward_currencyType == (int)ShopRewardType.Gold)
 		{
 			int curGold = SingletonLocal<GameDataManager>.Instance.GetCurGold();
 			if(curGold + tblData.reward_currencyValue >= g_Arg.maxGold)

@@ -281,7 +281,7 @@ public class ShopUI : MonoBehaviour
 	public void OnClickPurchasedItem(Table.tbl_Shop _tbl){
 		targetTbl = _tbl;
 
-		if(_tbl.cost_currencyType == 2 || _tbl.cost_currencyType == 1 || _tbl.cost_currencyType == 3){
+		if(_tbl.cost_currencyType == (int)ShopCostType.Dia || _tbl.cost_currencyType == (int)ShopCostType.Gold || _tbl.cost_currencyType == (int)ShopCostType.Hornor){
 			//다이아로 구입 할 시 구매 확인창을 먼저 보여줌
 			SingletonLocal<PopupManager>.Instance.ShowPurchaseConfirlPopup(_tbl, PoupOk);
 		} else {

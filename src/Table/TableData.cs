@@ -413,7 +413,7 @@ public class TableData : SingletonLocal<TableData>
 	private void CreateElementTable(){
 
 		//현재 속성은 6가지 행렬  X method TableInfo.totalelementCount 
-		ElementTable = new float[6,6];
+		ElementTable = new float[(int)ClientEnum.ElementType.Max, (int)ClientEnum.ElementType.Max];
 		
 		//기본으로 쎄팅하고, 반복문을 돌며 값을 변경해준다. 
 		//							 현재 / 0: 어쎄싱 지표타입(초기화로 사용안함)   //   1: 불    /  2: 물  /  3: 바람  /  4: 어둠  /   5: 빛
@@ -421,11 +421,11 @@ public class TableData : SingletonLocal<TableData>
 				
 		foreach (var iter in ElementDict.Values) 
 		{
-			ElementTable[iter.id, 1]=iter.relative_fire;
-			ElementTable[iter.id, 2]=iter.relative_ice;
-			ElementTable[iter.id, 3]=iter.relative_wind;
-			ElementTable[iter.id, 4]=iter.relative_dark;
-			ElementTable[iter.id, 5]=iter.relative_light;
+			ElementTable[iter.id, (int)ClientEnum.ElementType.Fire]=iter.relative_fire;
+			ElementTable[iter.id, (int)ClientEnum.ElementType.Ice]=iter.relative_ice;
+			ElementTable[iter.id, (int)ClientEnum.ElementType.Wind]=iter.relative_wind;
+			ElementTable[iter.id, (int)ClientEnum.ElementType.Dark]=iter.relative_dark;
+			ElementTable[iter.id, (int)ClientEnum.ElementType.Light]=iter.relative_light;
 		}
 	}
 	#endregion
