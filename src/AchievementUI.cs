@@ -51,7 +51,7 @@ public class AchievementUI : MonoBehaviour
 		if (tblList[i].reqHeroLevel > SingletonLocal<GameDataManager>.Instance.GetCurLevel())
 		    continue;
 
-		AchievementItemUI achivItem = GameObject.Instantiate(itemRsc) as AchievementItemUI;
+		AchievementItemUI achivItem = GameObject.Instantiate(itemRsc);
 		Client.Util.ChangeParent(gridRoot.transform, achivItem.transform, false);
 		achivItem.gameObject.SetActive(true);
 		achivItem.InitDayMission(tblList[i]);
@@ -76,7 +76,7 @@ public class AchievementUI : MonoBehaviour
 		if (tblList[i].reqHeroLevel > SingletonLocal<GameDataManager>.Instance.GetCurLevel())
 		    continue;
 
-		AchievementItemUI achivItem = GameObject.Instantiate(itemRsc) as AchievementItemUI;
+		AchievementItemUI achivItem = GameObject.Instantiate(itemRsc);
 		Client.Util.ChangeParent(gridRoot.transform, achivItem.transform, false);
 		achivItem.gameObject.SetActive(true);
 		achivItem.InitAchievement(tblList[i]);

@@ -136,7 +136,7 @@ public class BattleStageManager : BattleBase
             resObj = Resources.Load("Prefabs/" + _prefabName) as GameObject;
         }
 
-        GameObject ch = MonoBehaviour.Instantiate(resObj as GameObject);
+        GameObject ch = MonoBehaviour.Instantiate(resObj);
         Client.Util.ChangeParent(_parent, ch.transform);
 
         CharacterBase character = ch.GetComponent<CharacterBase>();

@@ -167,7 +167,7 @@ public class CalculateUtil
         }
 
         // v = 150 + n1 * m (n == 1, m = 레벨^2)
-        _stat.ReqDef = 150 + g_Arg.reqDefArg1 * Mathf.Pow((float)_stat.Level, g_Arg.reqDefArg2);
+        _stat.ReqDef = 150 + g_Arg.reqDefArg1 * Mathf.Pow(_stat.Level, g_Arg.reqDefArg2);
 
         // 캐릭터별 계산
         if (_stat.Type <= ClientEnum.CharacterType.Hero_Max)

@@ -236,14 +236,14 @@ public class GambleUI : MonoBehaviour
 			Init();
 
 			SuccessObj.SetActive(true);
-			tempResultUI = Instantiate(curItemInfoUI) as GambleItemInfoUI;
+			tempResultUI = Instantiate(curItemInfoUI);
 			tempResultUI.InitItemButtonCallBack(OnClickResultItemBtn);
 			Client.Util.ChangeParent(SuccessItemRoot, tempResultUI.transform, false);
 		}
 		else
 		{
 			FailObj.SetActive(true);
-			tempResultUI = Instantiate(curItemInfoUI) as GambleItemInfoUI;
+			tempResultUI = Instantiate(curItemInfoUI);
 			Client.Util.ChangeParent(FailItemRoot, tempResultUI.transform, false);
 			tempResultUI.InitItemButtonCallBack(OnClickResultItemBtn);
 

@@ -717,7 +717,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     public ClientStructure.EquipmentItem NextTierItemInfo(ClientStructure.EquipmentItem _dest) {
         ClientStructure.EquipmentItem next = _dest.Clone();
         
-        next.Tier = ((ClientEnum.TierType)_dest.Tier) + 1;
+        next.Tier = _dest.Tier + 1;
         Table.tbl_ItemTierGrade nextTierGradeTbl = TableData.Instance.FindTierGrade(next.Tier);
         next.RandomCount = nextTierGradeTbl.optionCount;
         next.MainOpt._val = next.ItemTbl.otpionValue;

@@ -19,7 +19,7 @@ public class MagicEnchantOptionListUI : MonoBehaviour
 		list = new List<MagicEnchantStatUI>();
 		for(int i = 0; i < _item.SubOptList.Count; i++)
 		{
-			MagicEnchantStatUI obj = Instantiate(statUIRsc) as MagicEnchantStatUI;
+			MagicEnchantStatUI obj = Instantiate(statUIRsc);
 			obj.Init(_item.SubOptList[i], i, _onSelect);
 			Client.Util.ChangeParent(itemsRootGrid.transform, obj.transform, true);
 			list.Add(obj);
@@ -81,7 +81,7 @@ public class MagicEnchantOptionListUI : MonoBehaviour
 		
 		for(int i = 0; i < tempRndList.Count; i++)
 		{
-			MagicEnchantStatUI obj = Instantiate(statUIRsc) as MagicEnchantStatUI;
+			MagicEnchantStatUI obj = Instantiate(statUIRsc);
 			
 			obj.InitOptionInfo(tempRndList[i], _item);
 			Client.Util.ChangeParent(itemsRootGrid.transform, obj.transform, true);

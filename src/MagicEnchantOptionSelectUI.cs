@@ -28,7 +28,7 @@ public class MagicEnchantOptionSelectUI : BaseUI
 		
 		for(int i = 0; i < list.Count; i++)
 		{
-			MagicEnchantStatUI obj = Instantiate(statUiRsc) as MagicEnchantStatUI;
+			MagicEnchantStatUI obj = Instantiate(statUiRsc);
 			Client.Util.ChangeParent(itemsRoot.transform, obj.transform, false);
 			obj.Init(list[i], i, OnSelectCallback);
 			obj.SetSelect(false);

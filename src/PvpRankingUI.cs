@@ -37,7 +37,7 @@ public class PvpRankingUI : MonoBehaviour
         ClearChild();
         var ranking = SingletonLocal<TableData>.Instance.GetRankingList();
         for (var i = ranking.Count - 1; i >= 0; i--) {
-            var ui = (PvpGradeListUI)Instantiate(gradeUiRsc);
+            var ui = Instantiate(gradeUiRsc);
             Client.Util.ChangeParent(itemsRootGrid.transform, ui.transform, false);
             ui.Init(ranking[i]);
             ui.gameObject.SetActive(true);
@@ -55,7 +55,7 @@ public class PvpRankingUI : MonoBehaviour
         ClearChild();
 
         for (var i = 0; i < _idList.Count; i++) {
-            var ui = (PvpRankingListUI)Instantiate(listUiRsc);
+            var ui = Instantiate(listUiRsc);
             ui.Init(_idList[i]);
             Client.Util.ChangeParent(itemsRootGrid.transform, ui.transform, false);
             ui.onClickShowUseDetailInfo = OnClickShowUserDetailInfo;

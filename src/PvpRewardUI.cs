@@ -17,7 +17,7 @@ public class PvpRewardUI : MonoBehaviour
 
         var ranking = SingletonLocal<TableData>.Instance.GetRankingList();
         for (var i = ranking.Count - 1; i >= 0; i--) {
-            var ui = (PvpRewardListUI)Instantiate(rewardListRsc);
+            var ui = Instantiate(rewardListRsc);
             Client.Util.ChangeParent(itemsRootGrid.transform, ui.transform, false);
             ui.Init(ranking[i]);
             ui.gameObject.SetActive(true);

@@ -20,7 +20,7 @@ public class SetItemInfoUI : MonoBehaviour
 		{
 			if(temp.Value.TypeList.Count >= 3)
 			{
-				SetItemDetailInfoUI obj = Instantiate(infoRsc) as SetItemDetailInfoUI;
+				SetItemDetailInfoUI obj = Instantiate(infoRsc);
 				Client.Util.ChangeParent(infoRoot.transform, obj.transform, false);
 				obj.Init (temp.Key, temp.Value, null);
 				obj.gameObject.SetActive(true);

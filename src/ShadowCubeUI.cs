@@ -418,7 +418,7 @@ public class ShadowCubeUI : MonoBehaviour
 			sequence.onComplete = () =>
 			{
 				// 재료 슬롯 피해지는 이펙트
-				var slotFxObj = UnityEngine.Object.Instantiate(slotFxRsc) as GameObject;
+				var slotFxObj = UnityEngine.Object.Instantiate(slotFxRsc);
 				Client.Util.ChangeParent(destSlot, slotFxObj.transform, false);
 				slotFxObj.SetActive(true);
 				
@@ -500,7 +500,7 @@ public class ShadowCubeUI : MonoBehaviour
 		// Result
 		if (result.Tier == destItem.itemInfo.Tier)
 		{
-			var obj = UnityEngine.Object.Instantiate(failObj) as GameObject;
+			var obj = UnityEngine.Object.Instantiate(failObj);
 			Client.Util.ChangeParent(resultRoot, obj.transform, false);
 			obj.transform.localPosition = failObj.transform.localPosition;
 			obj.SetActive(true);
@@ -516,7 +516,7 @@ public class ShadowCubeUI : MonoBehaviour
 		}
 		else
 		{
-			var obj = UnityEngine.Object.Instantiate(successObj) as GameObject;
+			var obj = UnityEngine.Object.Instantiate(successObj);
 			Client.Util.ChangeParent(resultRoot, obj.transform, false);
 			obj.transform.localPosition = successObj.transform.localPosition;
 			obj.SetActive(true);

@@ -53,7 +53,7 @@ public class ShopListUI : MonoBehaviour
 				GameObject rsc = Resources.Load("Shop/"+tblData.icon_name) as GameObject;
 				if(rsc != null)
 				{
-					shopObj = GameObject.Instantiate(rsc) as GameObject;
+					shopObj = GameObject.Instantiate(rsc);
 					Client.Util.ChangeParent(this.transform, shopObj.transform, false);
 				}
 			}

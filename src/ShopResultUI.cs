@@ -83,7 +83,7 @@ public class ShopResultUI : PopupBase
 
 
 			if(rsc != null){
-				ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+				ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 				itemsRootGrid.transform.ChangeParent(ui.transform, false);
 
 				ui.Init(_list[i]);
@@ -113,7 +113,7 @@ public class ShopResultUI : PopupBase
 
 			titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(1040);
 			
-			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+			ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
 			
 			ui.Init(info);
@@ -142,7 +142,7 @@ public class ShopResultUI : PopupBase
 			
 			titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(913);
 			
-			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+			ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
 			
 			ui.Init(info);
@@ -166,7 +166,7 @@ public class ShopResultUI : PopupBase
 		if(rsc != null){
 			titleLabel.text = SingletonLocal<LanguageManager>.Instance.GetStr(1026);
 			
-			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+			ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
 			
 			ui.Init(_info);
@@ -214,7 +214,7 @@ public class ShopResultUI : PopupBase
 			}
 			if(rsc == null) continue;
 
-			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+			ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
 			
 			ui.Init(info);
@@ -262,7 +262,7 @@ public class ShopResultUI : PopupBase
 			}
 			if(rsc == null) continue;
 			
-			ShopRewardItemUI ui = GameObject.Instantiate(rsc) as ShopRewardItemUI;
+			ShopRewardItemUI ui = GameObject.Instantiate(rsc);
 			itemsRootGrid.transform.ChangeParent(ui.transform, false);
 			
 			ui.Init(info);

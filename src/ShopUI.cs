@@ -208,11 +208,11 @@ public class ShopUI : MonoBehaviour
 			//UI 기본
 			if(list[i].list_type == 1){
 				itemsRootGrid.cellHeight = 130f;
-				itemObj = Instantiate(shopItemListUIRsc) as ShopListUI;	
+				itemObj = Instantiate(shopItemListUIRsc);	
 			//미리보기
 			} else if(list[i].list_type == 2){
 				itemsRootGrid.cellHeight = 210f;
-				itemObj = Instantiate(shopItemListUIRsc2) as ShopListUI;
+				itemObj = Instantiate(shopItemListUIRsc2);
 			}
 			itemsRootGrid.transform.ChangeParent(itemObj.transform, false);
 			itemObj.Init(list[i]);

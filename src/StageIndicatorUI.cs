@@ -62,11 +62,11 @@ public class StageIndicatorUI : MonoBehaviour
 		TweenAlpha indiObj = null;
 
 		if(_isBoss){
-			indiObj = GameObject.Instantiate(indiBossRsc) as TweenAlpha;
+			indiObj = GameObject.Instantiate(indiBossRsc);
 
 			bossIconSprite.gameObject.SetActive(false);
 		} else {
-			indiObj = GameObject.Instantiate(indiRsc) as TweenAlpha;
+			indiObj = GameObject.Instantiate(indiRsc);
 		}
 
 		_parent.ChangeParent(indiObj.transform, false);

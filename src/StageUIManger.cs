@@ -136,7 +136,7 @@ public class StageUIManger : SingletonLocal<StageUIManger> {
 		Destroy(backGroundObj);
 		backGroundObj = null;
 		GameObject _newBGObj = Resources.Load("Prefabs/" + _path) as GameObject;
-		backGroundObj = Instantiate(_newBGObj) as GameObject;
+		backGroundObj = Instantiate(_newBGObj);
 		backGroundObj.name = backGroundObj.name.Replace("(Clone)", string.Empty);
 	}
 
@@ -306,13 +306,13 @@ public class StageUIManger : SingletonLocal<StageUIManger> {
 	}
 
 	public GameObject CreateUI(string _path) {
-		GameObject uiObj = Instantiate(Resources.Load(_path) as GameObject) as GameObject;
+		GameObject uiObj = Instantiate(Resources.Load(_path) as GameObject);
 		uiList.Add(uiObj);
 		AttachUI(uiObj.transform);
 		return uiObj;
 	}
 	public GameObject CreateUI(GameObject _obj) {
-		GameObject uiObj = Instantiate(_obj) as GameObject;
+		GameObject uiObj = Instantiate(_obj);
 		uiList.Add(uiObj);
 		AttachUI(uiObj.transform);
 		return uiObj;

@@ -124,7 +124,7 @@ public class _2dxFX_NewTeleportation_Mesh : MonoBehaviour {
                     else
                             if (gameObject.GetComponent<Image>() != null)
                     {
-                            CanvasImage.material =  (Material)ForceMaterial;
+                            CanvasImage.material =  ForceMaterial;
                     }
                         ForceMaterial.hideFlags = HideFlags.None;
                         ForceMaterial.shader = Shader.Find(shader);
@@ -149,7 +149,7 @@ public class _2dxFX_NewTeleportation_Mesh : MonoBehaviour {
                     else
                             if (gameObject.GetComponent<Image>() != null)
                     {
-                            CanvasImage.material = (Material)tempMaterial;
+                            CanvasImage.material = tempMaterial;
                     }
 
                     ShaderChange = 0;
@@ -276,7 +276,7 @@ public class _2dxFX_NewTeleportation_Mesh : MonoBehaviour {
 			else
 			if(gameObject.GetComponent<Image>() != null)
 			{
-				CanvasImage.material = (Material)tempMaterial;
+				CanvasImage.material = tempMaterial;
 			}
 
             __MainTex2 = Resources.Load("_2dxFX_NewTeleportationTXT") as Texture2D;
@@ -294,7 +294,7 @@ public class _2dxFX_NewTeleportation_Mesh : MonoBehaviour {
 			else
 			if(gameObject.GetComponent<Image>() != null)
 			{
-				CanvasImage.material = (Material)ForceMaterial;
+				CanvasImage.material = ForceMaterial;
 			}
 
                 __MainTex2 = Resources.Load("_2dxFX_NewTeleportationTXT") as Texture2D;
