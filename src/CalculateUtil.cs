@@ -131,9 +131,7 @@ public class CalculateUtil
     private static double ElementDamageRate(double _val, ClientEnum.ElementType _src, ClientEnum.ElementType _dest)
     {
         var table = SingletonLocal<TableData>.Instance.ElementTable;
-        double val = table[(int)_src, (int)_dest];
-
-        return val;
+        return table[(int)_src, (int)_dest];
     }
 
     private static void AddDebugStr(string _str)
@@ -937,14 +935,12 @@ public class CalculateUtil
 
     public static int StatLevelUpCost(tbl_LevelUp _tbl, int _level)
     {
-        var retCost = _tbl.reqGold_basic + (int)(_tbl.reqGold_levelValue1 * Mathf.Pow(_level + 1, _tbl.reqGold_levelValue2));
-        return retCost;
+        return _tbl.reqGold_basic + (int)(_tbl.reqGold_levelValue1 * Mathf.Pow(_level + 1, _tbl.reqGold_levelValue2));
     }
 
     public static int SkillNeedMp(tbl_HeroSkill _tbl, int _level)
     {
-        var retMp = _tbl.reqMp_basic + (int)Mathf.Pow(_tbl.reqMp_levelValue1 * (_level - 1), _tbl.reqMp_levelValue2);
-        return retMp;
+        return _tbl.reqMp_basic + (int)Mathf.Pow(_tbl.reqMp_levelValue1 * (_level - 1), _tbl.reqMp_levelValue2);
     }
 
     public static Dictionary<int, ClientStructure.SetItemInfo> CreateSetItemInfoDict(List<ClientStructure.EquipmentItem> _itemList)

@@ -125,8 +125,7 @@ public class CreateDummyScene : MonoBehaviour
             Debug.Log("Dummy FightPowerBase = " + info.FightPower.ToString());
 
             // PvP 정보 저장 ======================================================================
-            DbStructure.DbPvpUserInfo pvpInfo =  null;
-            pvpInfo = new DbStructure.DbPvpUserInfo {
+            DbStructure.DbPvpUserInfo pvpInfo = new DbStructure.DbPvpUserInfo {
                 UserID = info.UserID,
                 CharType = info.CharType,
                 Name= info.Name,
@@ -256,10 +255,7 @@ public class CreateDummyScene : MonoBehaviour
         string tableName = typeof(T).Name;
         List<T> tempTbl = new List<T>();
         
-        string stClassJarray = string.Empty;
-        stClassJarray = dummyData.text;
-
-        string dec = SafeSaveUtil.GetString(stClassJarray);
+        string dec = SafeSaveUtil.GetString(dummyData.text);
 
         T[] arr = JsonReader.Deserialize<T[]>(dec);
         tbl_base[] base_arr = JsonReader.Deserialize<tbl_base[]>(dec);

@@ -89,9 +89,8 @@ public class FlyRewardUI : MonoBehaviour
                 SetDir();
                 
                 currentSpeed = IncrementTowards(currentSpeed, targetSpeed, acceleration);
-                float delta = currentSpeed;
 
-                patternList[0].rootTrans.localPosition = new Vector3(patternList[0].rootTrans.localPosition.x + delta, patternList[0].rootTrans.localPosition.y, patternList[0].rootTrans.localPosition.z);
+                patternList[0].rootTrans.localPosition = new Vector3(patternList[0].rootTrans.localPosition.x + currentSpeed, patternList[0].rootTrans.localPosition.y, patternList[0].rootTrans.localPosition.z);
             }
         }
     }

@@ -1851,8 +1851,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
             equipList.Add(temp);
         }
         
-        string equippedItemStr = JsonFx.Json.JsonWriter.Serialize(equipList);
-        return equippedItemStr;
+        return JsonFx.Json.JsonWriter.Serialize(equipList);
     }
 
     private int RandomFloatList(params float[] _val) {

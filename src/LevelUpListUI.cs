@@ -36,11 +36,9 @@ public class LevelUpListUI : MonoBehaviour
 		coolTimeLabel.gameObject.SetActive(false);
 		
 		typeIconSprite.spriteName = levelUpTbl.iconResource_name;
-		int tmpCurLevel;
 		if(SingletonLocal<GameDataManager>.Instance.GetCurStatLevelDict().ContainsKey(levelUpTbl.id))
 		{
-			tmpCurLevel = SingletonLocal<GameDataManager>.Instance.GetCurStatLevelDict()[levelUpTbl.id];
-			Level = tmpCurLevel;
+			Level = SingletonLocal<GameDataManager>.Instance.GetCurStatLevelDict()[levelUpTbl.id];
 		}
 		else
 		{

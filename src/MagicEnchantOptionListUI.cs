@@ -39,13 +39,11 @@ public class MagicEnchantOptionListUI : MonoBehaviour
 		
 		for(int i = 0; i < equipTypeOptionInfo.rareOption_list.Length; i++)
 		{
-			int tmpIndex = i;
-			tmpRandomOptionList.Add((ClientEnum.ModType)equipTypeOptionInfo.rareOption_list[tmpIndex]);
+			tmpRandomOptionList.Add((ClientEnum.ModType)equipTypeOptionInfo.rareOption_list[i]);
 		}
 		for(int j = 0; j < equipTypeOptionInfo.normalOption_list.Length; j++)
 		{
-			int tmpIndex = j;
-			tmpRandomOptionList.Add((ClientEnum.ModType)equipTypeOptionInfo.normalOption_list[tmpIndex]);
+			tmpRandomOptionList.Add((ClientEnum.ModType)equipTypeOptionInfo.normalOption_list[j]);
 		}
 		
 		Table.tbl_EquipRandomOption randomOption = SingletonLocal<TableData>.Instance.FindEquipRandomOption(_item.ItemTbl.itemLevel);
@@ -87,8 +85,7 @@ public class MagicEnchantOptionListUI : MonoBehaviour
 			Client.Util.ChangeParent(itemsRootGrid.transform, obj.transform, true);
 			list.Add(obj);
 			
-			MagicEnchantStatUI statUI = obj.GetComponent<MagicEnchantStatUI>();
-			statUI.GetComponent<UIDragScrollView>().scrollView = scrollView;
+			obj.GetComponent<UIDragScrollView>().scrollView = scrollView;
 			
 			obj.gameObject.SetActive(true);
 		}

@@ -53,8 +53,7 @@ public class QuickInfoUI : MonoBehaviour
                 typeIconSprite.gameObject.SetActive(true);
 
                 typePercentLabel.color = SingletonLocal<ColorPrefab>.Instance.GetDamageColor(_target.stat.ElementType);
-                var t = (float)_target.stat.EleRate;
-                typePercentLabel.text = string.Format("{0:0%}", t);
+                typePercentLabel.text = string.Format("{0:0%}", (float)_target.stat.EleRate);
                 typeIconSprite.spriteName = Client.Util.GetEleTypeIconName(_target.stat.ElementType);
             }
         }

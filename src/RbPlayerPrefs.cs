@@ -5,14 +5,12 @@ public static class RbPlayerPrefs
 {
     private static string GetEncodedText(string text)
     {
-        var encodedData = SafeSaveUtil.SetString(text);
-        return encodedData;
+        return SafeSaveUtil.SetString(text);
     }
 
     private static string GetDecodedText(string text)
     {
-        var decodedText = SafeSaveUtil.GetString(text);
-        return decodedText;
+        return SafeSaveUtil.GetString(text);
     }
 
     private static string GetEncodedTextOld(string text)

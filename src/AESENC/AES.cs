@@ -28,8 +28,7 @@ namespace AESENC{
 		public static string AESEncrypt256(string Input, string key)
 		{
             var encrypt = AESEncrypt256(System.Text.Encoding.UTF8.GetBytes(Input), key);
-            var result = Convert.ToBase64String(encrypt);
-            return result;
+            return Convert.ToBase64String(encrypt);
 		}
 
         public static byte[] AESDecrypt256(byte[] Input, string key)
@@ -56,8 +55,7 @@ namespace AESENC{
         public static string AESDecrypt256(string Input, string key)
         {
             var decrypt = AESDecrypt256(Convert.FromBase64String(Input), key);
-            var result = System.Text.Encoding.UTF8.GetString(decrypt);
-            return result;
+            return System.Text.Encoding.UTF8.GetString(decrypt);
         }
     }
 

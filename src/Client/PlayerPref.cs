@@ -138,9 +138,7 @@ namespace Client
 
 				if(!string.IsNullOrEmpty(PlanText))
 				{                
-					Dictionary<K, V> temp = JsonConvert.DeserializeObject<Dictionary<K, V>>(PlanText);
-
-					return temp;
+					return JsonConvert.DeserializeObject<Dictionary<K, V>>(PlanText);
 				}
 			}
 			

@@ -227,9 +227,7 @@ namespace ClientStructure
 
         public AccountInfo Clone()
         {
-            AccountInfo clone = new AccountInfo();
-            
-            clone = (AccountInfo)MemberwiseClone();
+            AccountInfo clone = (AccountInfo)MemberwiseClone();
 
             return clone;
         }

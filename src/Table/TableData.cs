@@ -156,8 +156,7 @@ public class TableData : SingletonLocal<TableData>
 		else
 		{
 			//초기화된 버전 정보 리스트
-			string data = w.text;
-			serverDict = JsonReader.Deserialize<Dictionary<string,int>>(data);
+			serverDict = JsonReader.Deserialize<Dictionary<string,int>>(w.text);
 			
 			downloadFileDict.Clear();
 			
