@@ -424,7 +424,7 @@ public class AchieveDataManager : SingletonLocal<AchieveDataManager>
                 SingletonLocal<GameDataManager>.Instance.AddGamblePoint(dailyTblDict[_type].rewardCost);
             }
 
-            SingletonLocal<GameManager>.Instance.CheackBecomeAD();
+            SingletonLocal<GameManager>.Instance.CheckBecomeAD();
             //save since reward taken
             SingletonLocal<GameDataManager>.Instance.SaveAchieve();         // Method of Updating Achieve data
         }

@@ -98,7 +98,7 @@ public class BattleBase : MonoBehaviour {
 				
 				TimeSpan remainTime = (  skillCoolTimeList[idx].EndTime - DateTime.Now );
 
-				skillCoolTimeList[idx].fiilAmount = Mathf.Clamp01( (float)remainTime.TotalMilliseconds / ( skillCoolTimeList[idx].CoolTime * 1000.0f ) );
+				skillCoolTimeList[idx].fillAmount = Mathf.Clamp01( (float)remainTime.TotalMilliseconds / ( skillCoolTimeList[idx].CoolTime * 1000.0f ) );
 				
 				if ( skillCoolTimeList[idx].Player == this.player) { //현재 유저
 

@@ -190,7 +190,7 @@ public class BattleDataManager : SingletonLocal<BattleDataManager>
                         {
                             PlayerPref.Set("ShowReview", true);  // after this. never appear.
                             string br = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_MESSAGE), SingletonLocal<GameDataManager>.Instance.NickName);
-                            SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_TTTLE), br, OnClickPopupReview);
+                            SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_TITLE), br, OnClickPopupReview);
                         }
                     }
 

@@ -157,7 +157,7 @@ public class BattlePvpManager : BattleBase {
 
 		character.InitStat(true);
 
-		character.AttachQuickInfiUI( null );
+		character.AttachQuickInfoUI( null );
 
 		character.NextState( CharacterState.Idle );
 

@@ -112,7 +112,7 @@ public class BattleStageManager : BattleBase
             character.stat.StatLevelDict = SingletonLocal<GameDataManager>.Instance.GetCurStatLevelDict();
         character.InitStat();
 
-        character.AttachQuickInfiUI(null);
+        character.AttachQuickInfoUI(null);
 
         character.PlayAnimation("idle", true);
         character.NextState(ClientEnum.CharacterState.Idle);
@@ -146,7 +146,7 @@ public class BattleStageManager : BattleBase
 
         character.InitStat();
 
-        character.AttachQuickInfiUI(null);
+        character.AttachQuickInfoUI(null);
 
         character.PlayAnimation("idle", true);
         character.NextState(ClientEnum.CharacterState.Idle);

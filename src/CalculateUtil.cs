@@ -149,7 +149,7 @@ public class CalculateUtil
         return false;
     }
 
-    public static void InitBaseStat(ClientStructure.StatBase _stat, bool _inCludBuff = true)
+    public static void InitBaseStat(ClientStructure.StatBase _stat, bool _includeBuff = true)
     {
         _stat.TableStatDict = new Dictionary<ClientEnum.ModType, ClientStructure.ValMod>();
         _stat.ContentsDmgRate = 1;
@@ -182,7 +182,7 @@ public class CalculateUtil
         FightPower(_stat);
         _stat.FightPowerBase = _stat.FightPowerAll;
 
-        if (_inCludBuff)
+        if (_includeBuff)
         {
             BuffStat(_stat);
         }

@@ -243,7 +243,7 @@ public class CharacterBase : MonoBehaviour
         stat.UpdateSetItemDict();
     }
 
-    public void AttachQuickInfiUI(PvpBattleStatusUI _pvpUi = null)
+    public void AttachQuickInfoUI(PvpBattleStatusUI _pvpUi = null)
     {
         quickInfoUi = SingletonLocal<StageUIManger>.Instance.AttachInfoUI(this);
     }

@@ -289,7 +289,7 @@ public class CharacterPlayerBase : CharacterBase
 
         if (SkillDict[_type].Tbl.reqMp_basic == 0)
         {
-            if (GameDataManager.Instance.UsetItem(SkillDict[_type].Tbl.reqItem_id, 1))
+            if (GameDataManager.Instance.UseItem(SkillDict[_type].Tbl.reqItem_id, 1))
             {
                 StageUIManger.Instance.UpdateInfo();
             }

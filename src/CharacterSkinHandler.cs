@@ -113,12 +113,12 @@ public class CharacterSkinHandler : MonoBehaviour
         pants.AttNameList.Add("body2");
         partsInfoDict.Add(EquipmentType.Pants, pants);
 
-        PartsInfo shoues = new PartsInfo();
-        shoues.IndexList.Add(skeleton.FindSlotIndex("foot_b_2"));
-        shoues.IndexList.Add(skeleton.FindSlotIndex("foot_a_2"));
-        shoues.AttNameList.Add("foot_b_2");
-        shoues.AttNameList.Add("foot_a_2");
-        partsInfoDict.Add(EquipmentType.Shoes, shoues);
+        PartsInfo shoes = new PartsInfo();
+        shoes.IndexList.Add(skeleton.FindSlotIndex("foot_b_2"));
+        shoes.IndexList.Add(skeleton.FindSlotIndex("foot_a_2"));
+        shoes.AttNameList.Add("foot_b_2");
+        shoes.AttNameList.Add("foot_a_2");
+        partsInfoDict.Add(EquipmentType.Shoes, shoes);
     }
 
     /// <summary>

@@ -660,7 +660,7 @@ public class DBManager : SingletonLocal<DBManager>
             if (GameDataManager.Instance.isDirtyInfo)
             {
                 if (PvpDataManager.Instance.IsReadyReward == false)
-                    yield return StartCoroutine(UpdateBattaleDataCoroutine(null));
+                    yield return StartCoroutine(UpdateBattleDataCoroutine(null));
             }
 
             yield return StartCoroutine(CheckRanking());
@@ -785,10 +785,10 @@ public class DBManager : SingletonLocal<DBManager>
 
     public void UpdateBattleData(Action _onFinish)
     {
-        StartCoroutine(UpdateBattaleDataCoroutine(_onFinish));
+        StartCoroutine(UpdateBattleDataCoroutine(_onFinish));
     }
 
-    IEnumerator UpdateBattaleDataCoroutine(Action _onFinish)
+    IEnumerator UpdateBattleDataCoroutine(Action _onFinish)
     {
         ParseQuery<DbStructure.DbPvpUserInfo> query = (new ParseQuery<DbStructure.DbPvpUserInfo>()).WhereEqualTo("UserID", ParseUser.CurrentUser.ObjectId).Select("Name");
         DbStructure.DbPvpUserInfo info = null;

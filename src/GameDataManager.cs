@@ -574,7 +574,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                     if(itemTbl == null) {
                         isFail = true;
                     } else if(itemTbl.itemType == (int)ClientEnum.ItemType.Consumable) {
-                        ClientStructure.ItemInfoBase itemInfo = CreateNewCosumeItem(_list[i].ItemID, _list[i].Count);
+                        ClientStructure.ItemInfoBase itemInfo = CreateNewConsumeItem(_list[i].ItemID, _list[i].Count);
 
                         if (itemInfo == null) {
                             isFail = true;
@@ -661,7 +661,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         // 2. 장비 아이템 드랍
         if (bDropConsume) {
             int consumeItemId = UnityEngine.Random.Range(_stageTbl.dropPotionItemId_min, _stageTbl.dropPotionItemId_max + 1);
-            retItemInfo = CreateNewCosumeItem(consumeItemId);
+            retItemInfo = CreateNewConsumeItem(consumeItemId);
         }   
         if (bDropEquip) {
             int equipItemId = UnityEngine.Random.Range(_stageTbl.dropEquipItemId_min, _stageTbl.dropEquipItemId_max + 1);
@@ -735,7 +735,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         next = NextTierItemInfo(_info.ItemInfo);
         next.IsDummy = false;
 
-        Table.tbl_ItemTierGrade curTeirGradeTbl = TableData.Instance.FindTierGrade(_info.ItemInfo.Tier);
+        Table.tbl_ItemTierGrade curTierGradeTbl = TableData.Instance.FindTierGrade(_info.ItemInfo.Tier);
         
         // 확률 계산
         float rate = 0f;
@@ -746,22 +746,22 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
         switch (_costType) {
             case ClientEnum.ShopCostType.Gold:
-                rate = curTeirGradeTbl.gameble_goldRate;
+                rate = curTierGradeTbl.gameble_goldRate;
                 gold = CalculateUtil.GambleGoldCost(_info.ItemInfo);
                 // 골드겜블 시도
                 SingletonLocal<AchieveDataManager>.Instance.AddCount(ClientEnum.AchieveType.GambleGold);
                 AddGold(-gold);
                 break;
             case ClientEnum.ShopCostType.Dia:
-                rate = curTeirGradeTbl.gameble_cashRate;
-                dia = curTeirGradeTbl.gamble_cashCost;
+                rate = curTierGradeTbl.gameble_cashRate;
+                dia = curTierGradeTbl.gamble_cashCost;
                 // 다이아겜블 시도
                 SingletonLocal<AchieveDataManager>.Instance.AddCount(ClientEnum.AchieveType.GambleCash);
                 GameManager.Instance.SendLogDiaGamble(dia);
                 AddCash(-dia);
                 break;
             case ClientEnum.ShopCostType.Ad:
-                rate = curTeirGradeTbl.gameble_goldRate;
+                rate = curTierGradeTbl.gameble_goldRate;
                 break;
         }
 
@@ -870,7 +870,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     /// <summary>
     /// 소비 아이템 생성
     /// </summary>
-    public ClientStructure.ItemInfoBase CreateNewCosumeItem (int _id, int _count = 1) {
+    public ClientStructure.ItemInfoBase CreateNewConsumeItem (int _id, int _count = 1) {
         ClientStructure.ItemInfoBase retItem = new ClientStructure.ItemInfoBase();
         foreach (var item in ItemDict.Values) {
             if (item.ItemTbl.id == _id) {
@@ -1241,7 +1241,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     /// <summary>
     /// 아이템 소비
     /// </summary>
-    public bool UsetItem(int _itemId, int _count) {
+    public bool UseItem(int _itemId, int _count) {
         foreach (var item in ItemDict.Values) {
             if(item.ItemTbl.id == _itemId && item.Count >= _count) {
                 item.Count -=_count;
@@ -1277,7 +1277,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
         // 만약 이미 착용중인 타입을 착용하려 했을 경우 착용중의 착용을 해제해주어야 한다.
         if (flag == true) {
-            SingletonLocal<GameManager>.Instance.CheackBecomeAD();
+            SingletonLocal<GameManager>.Instance.CheckBecomeAD();
 
             foreach (var item in EquipmentItemDict.Values) {
                 // 기존의 착용여부 bool을 변경해준 목적이므로 해당 아이템은 Skip한다.
@@ -1511,7 +1511,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     public Dictionary<ulong, ClientStructure.ItemInfoBase> GetItemDict() {
         return ItemDict;
     }
-    public ClientStructure.EquipmentItem GetEquipedItemOfType(ClientEnum.EquipmentType _type) {
+    public ClientStructure.EquipmentItem GetEquippedItemOfType(ClientEnum.EquipmentType _type) {
         foreach (ClientStructure.EquipmentItem item in EquipmentItemDict.Values) {
             if (item.IsEuqipped == false)
                 continue;
@@ -1681,11 +1681,11 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
     public void SaveAccountInfoUpload(System.Action _oncomplete) {
         string accountInfoJson = Client.PlayerPref.SaveClassPref<ClientStructure.AccountInfo>("AccountInfo", accountInfo);
-        string itemInfoJson = Client.PlayerPref.SaveDictinaryPref<ulong, ClientStructure.ItemInfoBase>("ConsumeItemData", ItemDict);
-        string equipmentItemInfoJson = Client.PlayerPref.SaveDictinaryPref<ulong, ClientStructure.EquipmentItem>("ItemData", EquipmentItemDict);
-        string historyDataJson = Client.PlayerPref.SaveDictinaryPref<int, int>("PurchasedHistory", SingletonLocal<ShopDataManager>.Instance.HistoryDict);
+        string itemInfoJson = Client.PlayerPref.SaveDictionaryPref<ulong, ClientStructure.ItemInfoBase>("ConsumeItemData", ItemDict);
+        string equipmentItemInfoJson = Client.PlayerPref.SaveDictionaryPref<ulong, ClientStructure.EquipmentItem>("ItemData", EquipmentItemDict);
+        string historyDataJson = Client.PlayerPref.SaveDictionaryPref<int, int>("PurchasedHistory", SingletonLocal<ShopDataManager>.Instance.HistoryDict);
         string achieveDataJson = Client.PlayerPref.SaveClassPref<ClientStructure.AchieveData>("AchieveData", achieveData);
-        string statLevelInfoJson = Client.PlayerPref.SaveDictinaryPref<int, int>("StatLevelData", statLevelDict);
+        string statLevelInfoJson = Client.PlayerPref.SaveDictionaryPref<int, int>("StatLevelData", statLevelDict);
         DBManager.Instance.ReqSaveUserInfo(
             accountInfoJson, 
             itemInfoJson, 
@@ -1702,7 +1702,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     /// agConfig 파일에 스탯 정보 저장(key = statID, value = statLevel)
     /// </summary>
     public void SaveStatLevel() {
-        Client.PlayerPref.SaveDictinaryPref<int, int>("StatLevelData", statLevelDict);
+        Client.PlayerPref.SaveDictionaryPref<int, int>("StatLevelData", statLevelDict);
     }
 
     /// <summary>
@@ -1736,14 +1736,14 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     /// agConfig 파일에 장비 정보 저장(key = serialNo, value = EquipmentItem)
     /// </summary>
     public void SaveEquipItemData() {
-        Client.PlayerPref.SaveDictinaryPref<ulong, ClientStructure.EquipmentItem>("ItemData", EquipmentItemDict);
+        Client.PlayerPref.SaveDictionaryPref<ulong, ClientStructure.EquipmentItem>("ItemData", EquipmentItemDict);
     }
 
     /// <summary>
     /// agConfig 파일에 소비아이템 정보 저장(key = serialNo, value = Table.ItemInfo)
     /// </summary>
     public void SaveConsumeItemData() {
-        Client.PlayerPref.SaveDictinaryPref<ulong, ClientStructure.ItemInfoBase>("ConsumeItemData", ItemDict);
+        Client.PlayerPref.SaveDictionaryPref<ulong, ClientStructure.ItemInfoBase>("ConsumeItemData", ItemDict);
     }
 
     /// <summary>
@@ -1803,7 +1803,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
     /// 스토리 정보 저장
     /// </summary>
     public void SaveStory() {
-        Client.PlayerPref.SaveDictinaryPref<int, ClientStructure.StoryInfo>("StoryData", storyDict);
+        Client.PlayerPref.SaveDictionaryPref<int, ClientStructure.StoryInfo>("StoryData", storyDict);
     }
 
     /// <summary>

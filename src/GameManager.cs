@@ -54,7 +54,7 @@ public class GameManager : SingletonLocal<GameManager>
         isAdReady = true;
     }
 
-    public void CheackBecomeAD()
+    public void CheckBecomeAD()
     {
         if (isAdReady && !SingletonLocal<GameDataManager>.Instance.GetAccountInfo().IsRemoveAd)
         {

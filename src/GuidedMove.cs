@@ -90,11 +90,11 @@ public class GuidedMove : MonoBehaviour
             {
                 GetComponent<ParticleSystem>().Stop();
 
-                StartCoroutine(DestoyDelay(destroyDelay));
+                StartCoroutine(DestroyAfterDelay(destroyDelay));
             }
             else
             {
-                StartCoroutine(DestoyDelay(0f));
+                StartCoroutine(DestroyAfterDelay(0f));
             }
 
 
@@ -151,7 +151,7 @@ public class GuidedMove : MonoBehaviour
         return end * value * value * value + start;
     }
 
-    IEnumerator DestoyDelay(float _delay)
+    IEnumerator DestroyAfterDelay(float _delay)
     {
         yield return new WaitForSeconds(_delay);
 

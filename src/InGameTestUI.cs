@@ -7,7 +7,7 @@ public class InGameTestUI : MonoBehaviour {
 
     public UILabel speedValueLabel;
 
-    private float playerSpdDefalut;
+    private float playerSpdDefault;
     private float playerSpdMax = 2.5f;
 
     public bool isInit = false;
@@ -19,7 +19,7 @@ public class InGameTestUI : MonoBehaviour {
 
     public void InitPlayer()
     {
-        playerSpdDefalut = 2.0f;
+        playerSpdDefault = 2.0f;
 
         isInit = true;
     }
@@ -31,7 +31,7 @@ public class InGameTestUI : MonoBehaviour {
 
         float spd = _value * playerSpdMax;
 
-        float value =  Mathf.Clamp(playerSpdDefalut - spd, 0.1f, playerSpdMax);
+        float value =  Mathf.Clamp(playerSpdDefault - spd, 0.1f, playerSpdMax);
         mgr.player.stat.AtkSpeed = value;
     }
 }

@@ -52,7 +52,7 @@ public class InventoryUI : MonoBehaviour
 
         for (int i = 0; i < slotArray.Length; i++)
         {
-            slotArray[i].CreateItem(dataMgr.GetEquipedItemOfType(slotArray[i].type), OnClickSlotItem);
+            slotArray[i].CreateItem(dataMgr.GetEquippedItemOfType(slotArray[i].type), OnClickSlotItem);
         }
 
         ClientStructure.StatBase stat = SingletonLocal<BattleDataManager>.Instance.playerStat;

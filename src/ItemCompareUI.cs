@@ -33,7 +33,7 @@ public class ItemCompareUI : MonoBehaviour
         EquipmentItem equipped = null;
         if (item != null && _isCompare)
         {
-            equipped = SingletonLocal<GameDataManager>.Instance.GetEquipedItemOfType(item.EquipPartsType);
+            equipped = SingletonLocal<GameDataManager>.Instance.GetEquippedItemOfType(item.EquipPartsType);
             if (equipped != null && equipped.SerialID == _serialNo)
             {
                 equipped = null;
@@ -54,7 +54,7 @@ public class ItemCompareUI : MonoBehaviour
             return;
         }
 
-        EquipmentItem equipped = SingletonLocal<GameDataManager>.Instance.GetEquipedItemOfType(_item.EquipPartsType);
+        EquipmentItem equipped = SingletonLocal<GameDataManager>.Instance.GetEquippedItemOfType(_item.EquipPartsType);
 
         ShowEquipInfo(equipped);
         itemInfoUI.Init(GetSetItemStat(_stat, _item), _item, equipped, false);

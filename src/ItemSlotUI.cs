@@ -13,7 +13,7 @@ public class ItemSlotUI : MonoBehaviour
         if (isAutoUpdate == false)
             return;
 
-        ClientStructure.EquipmentItem itemInfo = SingletonLocal<GameDataManager>.Instance.GetEquipedItemOfType(type);
+        ClientStructure.EquipmentItem itemInfo = SingletonLocal<GameDataManager>.Instance.GetEquippedItemOfType(type);
 
         //아이템 정보없으면 지우자
         if (itemInfo == null)

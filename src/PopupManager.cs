@@ -86,7 +86,7 @@ public class PopupManager : SingletonLocal<PopupManager>
         return ui;
     }
 
-    public void ShowPurchaseConfirlPopup(Table.tbl_Shop _tbl, Action _ok, Action _cancel = null)
+    public void ShowPurchaseConfirmPopup(Table.tbl_Shop _tbl, Action _ok, Action _cancel = null)
     {
         PopupPurchaseConfirmUI ui = Instantiate(purchaseConfirmPopupUI);
         Client.Util.ChangeParent(transform, ui.transform, false);

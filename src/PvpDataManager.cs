@@ -60,7 +60,7 @@ public class PvpDataManager : SingletonLocal<PvpDataManager>
 
     public void SaveTargetUserData()
     {
-        Client.PlayerPref.SaveDictinaryPref("PvpTargetData", TargetUserDict);
+        Client.PlayerPref.SaveDictionaryPref("PvpTargetData", TargetUserDict);
     }
 
     public void LoadTargetuserInfo()
@@ -70,7 +70,7 @@ public class PvpDataManager : SingletonLocal<PvpDataManager>
 
     public void SaveRankerData()
     {
-        Client.PlayerPref.SaveDictinaryPref("PvpRankerData", RankUserDict);
+        Client.PlayerPref.SaveDictionaryPref("PvpRankerData", RankUserDict);
     }
 
     public void LoadRankerData()

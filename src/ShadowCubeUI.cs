@@ -141,10 +141,10 @@ public class ShadowCubeUI : MonoBehaviour
 			inventoryListUI.ChangeToggle(item.Type);
 		}
 		
-		StartCoroutine(SelectItemCorutine(_serialNo));
+		StartCoroutine(SelectItemCoroutine(_serialNo));
 	}
 	
-	private IEnumerator SelectItemCorutine(ulong _serialNo)
+	private IEnumerator SelectItemCoroutine(ulong _serialNo)
 	{
 		yield return 0;
 		
@@ -402,7 +402,7 @@ public class ShadowCubeUI : MonoBehaviour
 		int count = 0;
 		float delay = 0f;
 		float duration = 0.7f;
-		float nextDealy = 0f;
+		float nextDelay = 0f;
 		
 		var matList = GetMatList();
 		
@@ -444,10 +444,10 @@ public class ShadowCubeUI : MonoBehaviour
 			
 			++count;
 			delay = (matList.Count-count)*0.3f*duration;
-			nextDealy = Mathf.Max( delay, nextDealy );
+			nextDelay = Mathf.Max( delay, nextDelay );
 		}
 
-		yield return new WaitForSecondsRealtime(nextDealy + 0.2f + duration + 1.0f );
+		yield return new WaitForSecondsRealtime(nextDelay + 0.2f + duration + 1.0f );
 		
 		destRootAni.DORestart(false);
 		

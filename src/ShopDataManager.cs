@@ -62,7 +62,7 @@ public class ShopDataManager : SingletonLocal<ShopDataManager>
 
     public void SaveAdTimer()
     {
-        Client.PlayerPref.SaveDictinaryPref<int, ClientStructure.AdTimer>(SAVE_PREF_ADTIMER, AdTimeDict);
+        Client.PlayerPref.SaveDictionaryPref<int, ClientStructure.AdTimer>(SAVE_PREF_ADTIMER, AdTimeDict);
     }
 
     public ClientStructure.AdTimer GetAdTimer(int _id)
@@ -238,7 +238,7 @@ public class ShopDataManager : SingletonLocal<ShopDataManager>
 
     public void SaveHistory()
     {
-        Client.PlayerPref.SaveDictinaryPref<int, int>("PurchasedHistory", HistoryDict);
+        Client.PlayerPref.SaveDictionaryPref<int, int>("PurchasedHistory", HistoryDict);
     }
 
     public void SetHistory(Dictionary<int, int> _data)

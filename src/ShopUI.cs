@@ -283,7 +283,7 @@ public class ShopUI : MonoBehaviour
 
 		if(_tbl.cost_currencyType == (int)ShopCostType.Dia || _tbl.cost_currencyType == (int)ShopCostType.Gold || _tbl.cost_currencyType == (int)ShopCostType.Hornor){
 			//다이아로 구입 할 시 구매 확인창을 먼저 보여줌
-			SingletonLocal<PopupManager>.Instance.ShowPurchaseConfirlPopup(_tbl, PoupOk);
+			SingletonLocal<PopupManager>.Instance.ShowPurchaseConfirmPopup(_tbl, PopupOk);
 		} else {
 			//실제 구매 하기
 			SingletonLocal<ShopDataManager>.Instance.StartPurchase(targetTbl);
@@ -295,7 +295,7 @@ public class ShopUI : MonoBehaviour
 	}
 
 	private Table.tbl_Shop targetTbl;
-	public void PoupOk(){
+	public void PopupOk(){
 		//실제 구매 하기
 		SingletonLocal<ShopDataManager>.Instance.StartPurchase(targetTbl);
 	}

@@ -53,7 +53,7 @@ public class SkillButtonUI : MonoBehaviour
 			return;
 		}
 
-		coolTimeSprite.fillAmount = _coolInfo.fiilAmount;
+		coolTimeSprite.fillAmount = _coolInfo.fillAmount;
 
 		if(remainSecLabel != null){
 			remainSecLabel.text = _coolInfo.remainSec.ToString() + " s";

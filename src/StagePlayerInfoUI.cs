@@ -24,7 +24,7 @@ public class StagePlayerInfoUI: BaseUI, ClientInterface.UIInterface
 		long allPower = (long)(_stat.FightPowerAll);
 		battlePointLabel.text = allPower.ToString("N0");
 
-		EquipmentItem equip = SingletonLocal<GameDataManager>.Instance.GetEquipedItemOfType(EquipmentType.Helmet);
+		EquipmentItem equip = SingletonLocal<GameDataManager>.Instance.GetEquippedItemOfType(EquipmentType.Helmet);
 		if(equip == null){
 			faceIconTexture.mainTexture = Resources.Load<Texture>("HeadSprites/head1");
 		}  else {

@@ -371,7 +371,7 @@ public class StageUIManger : SingletonLocal<StageUIManger> {
 			return;
 		}
 		ClientStructure.EquipmentItem _equipedItem =
-			GameDataManager.Instance.GetEquipedItemOfType(_item.EquipPartsType);
+			GameDataManager.Instance.GetEquippedItemOfType(_item.EquipPartsType);
 		if (_equipedItem == null)	{
 			_isShow = true;
 		}

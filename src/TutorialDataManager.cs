@@ -46,7 +46,7 @@ public class TutorialDataManager : SingletonLocal<TutorialDataManager> {
 		}
 	}
 	private void SaveTuto() {
-		Client.PlayerPref.SaveDictinaryPref<ClientEnum.Tutorial, bool>(pref, tutorial);
+		Client.PlayerPref.SaveDictionaryPref<ClientEnum.Tutorial, bool>(pref, tutorial);
 	}
 
 	public void GamblePoint() {

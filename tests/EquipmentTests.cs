@@ -77,7 +77,7 @@ public class EquipmentTests
         {
             var sword = Give(1001);
             var ring = Give(1009);
-            var potion = Data.CreateNewCosumeItem(2001, 3);
+            var potion = Data.CreateNewConsumeItem(2001, 3);
             var inventory = OpenInventory();
             var list = inventory.inventoryListUI;
 
@@ -205,8 +205,8 @@ public class EquipmentTests
                 SingletonLocal<GameManager>.Instance.EquippedChange(item.SerialID);
 
             Assert.False(first.IsEuqipped);
-            Assert.Same(second, Data.GetEquipedItemOfType(EquipmentType.Ring));
-            Assert.Same(sword, Data.GetEquipedItemOfType(EquipmentType.MainWeapon));
+            Assert.Same(second, Data.GetEquippedItemOfType(EquipmentType.Ring));
+            Assert.Same(sword, Data.GetEquippedItemOfType(EquipmentType.MainWeapon));
             Assert.Equal(new[] { sword, second }, Hero.stat.EquippedItemList.OrderBy(i => i.EquipPartsType));
         }
     }

@@ -172,7 +172,7 @@ public class StageBattleTests
             Assert.Contains("You have no potions left.", Game.Toasts());
             Assert.False(Battle.player.SkillDict[SkillSlotType.HpPotion].IsCoolTime);
 
-            Data.CreateNewCosumeItem(2001, 1);
+            Data.CreateNewConsumeItem(2001, 1);
             Battle.player.stat.Health = 50;
             Button(SkillSlotType.HpPotion).OnClick();
 

@@ -11,11 +11,11 @@ using Newtonsoft.Json;
 namespace Client
 {
 	/// <summary>
-	/// PlyaerPrefs 에 대한 처리부분을 모아놨읍니다
+	/// PlayerPrefs 에 대한 처리부분을 모아놨읍니다
 	/// </summary>
 	public class PlayerPref : object
 	{
-		public const int TURE = 1;
+		public const int TRUE = 1;
 		public const int FALSE = 0;
         public PlayerPref() : base()
         {
@@ -33,9 +33,9 @@ namespace Client
 		/// <summary>
 		/// 값을 읽어옵니다
 		/// </summary>
-		public static bool GetBool(string _key, bool _defalutValue = false)
+		public static bool GetBool(string _key, bool _defaultValue = false)
 		{
-			return PlayerPrefs.GetInt(_key, _defalutValue ? PlayerPref.TURE : PlayerPref.FALSE).Equals(PlayerPref.TURE);
+			return PlayerPrefs.GetInt(_key, _defaultValue ? PlayerPref.TRUE : PlayerPref.FALSE).Equals(PlayerPref.TRUE);
 		}
 
 		/// <summary>
@@ -49,25 +49,25 @@ namespace Client
 		/// <summary>
 		/// 값을 읽어옵니다
 		/// </summary>
-		public static string GetString(string _key, string _defalutValue)
+		public static string GetString(string _key, string _defaultValue)
 		{
-			return PlayerPrefs.GetString(_key, _defalutValue);
+			return PlayerPrefs.GetString(_key, _defaultValue);
 		}
 		
 		/// <summary>
 		/// 값을 읽어옵니다
 		/// </summary>
-		public static int GetInt(string _key, int _defalutValue)
+		public static int GetInt(string _key, int _defaultValue)
 		{
-			return PlayerPrefs.GetInt(_key, _defalutValue);
+			return PlayerPrefs.GetInt(_key, _defaultValue);
 		}
 		
 		/// <summary>
 		/// 값을 읽어옵니다
 		/// </summary>
-		public static float GetFloat(string _key, float _defalutValue)
+		public static float GetFloat(string _key, float _defaultValue)
 		{
-			return PlayerPrefs.GetFloat(_key, _defalutValue);
+			return PlayerPrefs.GetFloat(_key, _defaultValue);
 		}
 		
 		/// <summary>
@@ -85,7 +85,7 @@ namespace Client
 		public static void Set(string _key, bool _value)
 		{
 			if(_value)
-				PlayerPrefs.SetInt(_key, PlayerPref.TURE);
+				PlayerPrefs.SetInt(_key, PlayerPref.TRUE);
 			else
 				PlayerPrefs.SetInt(_key, PlayerPref.FALSE);
 			PlayerPrefs.Save();
@@ -113,7 +113,7 @@ namespace Client
         /// <summary>
         /// 딕셔너리를 Json으로 변환 및 SafeSaveUtil로 암호화 하여 저장합니다.
         /// </summary>
-        public static string SaveDictinaryPref<K,V>(string _prefName, IDictionary<K, V> _dict)
+        public static string SaveDictionaryPref<K,V>(string _prefName, IDictionary<K, V> _dict)
         {
             string Json = JsonConvert.SerializeObject(_dict);
             string Encryption = SafeSaveUtil.SetString(Json);
@@ -131,14 +131,14 @@ namespace Client
             //딕셔너리 로드
 			{
 				string prefString = GetString(_prefName, String.Empty);
-                string PlanText = string.Empty;
+                string plainText = string.Empty;
                 
                 if(!string.IsNullOrEmpty(prefString))
-                    PlanText = SafeSaveUtil.GetString(prefString);
+                    plainText = SafeSaveUtil.GetString(prefString);
 
-				if(!string.IsNullOrEmpty(PlanText))
+				if(!string.IsNullOrEmpty(plainText))
 				{                
-					return JsonConvert.DeserializeObject<Dictionary<K, V>>(PlanText);
+					return JsonConvert.DeserializeObject<Dictionary<K, V>>(plainText);
 				}
 			}
 			
@@ -197,14 +197,14 @@ namespace Client
 		public static T LoadClassPref<T>(string _prefName) where T : class
 		{
 			string prefString = GetString(_prefName,  string.Empty);
-            string PlanText = string.Empty;
+            string plainText = string.Empty;
 
             if (!string.IsNullOrEmpty(prefString))
-                PlanText = SafeSaveUtil.GetString(prefString);
+                plainText = SafeSaveUtil.GetString(prefString);
 
-            if (!string.IsNullOrEmpty(PlanText))
+            if (!string.IsNullOrEmpty(plainText))
             {
-				T data = JsonConvert.DeserializeObject<T>(PlanText);
+				T data = JsonConvert.DeserializeObject<T>(plainText);
                 if (data != null)
                 {
                     return data;

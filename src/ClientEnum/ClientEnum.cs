@@ -443,7 +443,7 @@ namespace ClientEnum
     /// </summary>
     public static class Language
     {
-        public const int REVIEW_TTTLE = 2200;
+        public const int REVIEW_TITLE = 2200;
         public const int REVIEW_MESSAGE = 2201;
     }
 

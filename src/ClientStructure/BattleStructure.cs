@@ -40,7 +40,7 @@ namespace ClientStructure
         public SkillSlotType SlotType;
         public DateTime EndTime;
         public Int32 CoolTime;                  //초
-        public float fiilAmount;                //남은 비율 (1 -> 0)
+        public float fillAmount;                //남은 비율 (1 -> 0)
         public Int32 remainSec;
     }
 

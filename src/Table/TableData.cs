@@ -230,7 +230,7 @@ public class TableData : SingletonLocal<TableData>
 
 			if (isComplete)
 			{
-				Client.PlayerPref.SaveDictinaryPref<string,int>(TABLE_VERSION_DICT_PREF, VersionDict);
+				Client.PlayerPref.SaveDictionaryPref<string,int>(TABLE_VERSION_DICT_PREF, VersionDict);
 				_progress("Download Complete.");
 			}
 		}
@@ -518,13 +518,13 @@ public class TableData : SingletonLocal<TableData>
 	}	
 			
 		//해당 난이도별로 챕터 List를 가져온다.
-	public List<Table.tbl_Chapter> FindChapterForDifficulty(ClientEnum.GradeType _diiff)
+	public List<Table.tbl_Chapter> FindChapterForDifficulty(ClientEnum.GradeType _diff)
 	{
 		List<Table.tbl_Chapter> list = new List<Table.tbl_Chapter>();
 
 		foreach (var iter in ChapterDict.Values)
 		{
-			if ((int)_diiff == iter.difficulty)
+			if ((int)_diff == iter.difficulty)
 			{
 				list.Add (iter);
 			}
@@ -552,7 +552,7 @@ public class TableData : SingletonLocal<TableData>
 	{
 			//디폴스트 보정 테이블
 			//레벨이 몹레벨 - 캐릭터 레벨로 0인 값을 리턴한다.
-		Table.tbl_LevelRevisionRatio defautTable = FindLevelRevisionRatio(12);//각 상수에 맞도록 리턴 
+		Table.tbl_LevelRevisionRatio defaultTable = FindLevelRevisionRatio(12);//각 상수에 맞도록 리턴 
 
 		int subLevel = _monsterLevel - _playerLevel;
 		
@@ -563,7 +563,7 @@ public class TableData : SingletonLocal<TableData>
 					return iter;
 				}
 		}
-		return defautTable;
+		return defaultTable;
 	}
 	/// <summary>
 		/// 테이블만 리턴.
