@@ -189,8 +189,8 @@ public class BattleDataManager : SingletonLocal<BattleDataManager>
                         if (!existReview)
                         {
                             PlayerPref.Set("ShowReview", true);  // after this. never appear.
-                            string br = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_MESSAGE), SingletonLocal<GameDataManager>.Instance.NickName);
-                            SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_TITLE), br, OnClickPopupReview);
+                            string reviewMessage = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_MESSAGE), SingletonLocal<GameDataManager>.Instance.NickName);
+                            SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup(SingletonLocal<LanguageManager>.Instance.GetStr(ClientEnum.Language.REVIEW_TITLE), reviewMessage, OnClickPopupReview);
                         }
                     }
 

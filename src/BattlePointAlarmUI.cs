@@ -16,16 +16,16 @@ public class BattlePointAlarmUI : MonoBehaviour {
 	long prev = (long)_prev;
 	long cur = (long)_cur;
 
-	long disalce = cur - prev;
+	long pointDiff = cur - prev;
 	currentPoint.text = cur.ToString("N0");
-	if(disalce > 0)
+	if(pointDiff > 0)
 	    {
-		changePoint.text = "( +" + disalce.ToString("N0") + ")";
+		changePoint.text = "( +" + pointDiff.ToString("N0") + ")";
 		changePoint.color = SingletonLocal<ColorPrefab>.Instance.itemComparePlus;
 	    }
-	else if(disalce < 0)
+	else if(pointDiff < 0)
 	    {
-		changePoint.text = "( " + disalce.ToString("N0") + ")";
+		changePoint.text = "( " + pointDiff.ToString("N0") + ")";
 		changePoint.color = SingletonLocal<ColorPrefab>.Instance.itemCompareMinus;
 	    }
 	else

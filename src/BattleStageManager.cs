@@ -460,8 +460,8 @@ public class BattleStageManager : BattleBase
             return;
         }
 
-        ClientEnum.BattleState state = SingletonLocal<BattleDataManager>.Instance.NextStage();
-        if (state == ClientEnum.BattleState.Battle)
+        ClientEnum.BattleState nextState = SingletonLocal<BattleDataManager>.Instance.NextStage();
+        if (nextState == ClientEnum.BattleState.Battle)
         {
             SingletonLocal<StageUIManger>.Instance.UpdateInfo();
         }
@@ -476,7 +476,7 @@ public class BattleStageManager : BattleBase
         SingletonLocal<BattleDataManager>.Instance.SetPlayerStat(ref player.stat);
         SingletonLocal<BattleDataManager>.Instance.SetMonsterStat(ref target.stat);
 
-        NextState(state);
+        NextState(nextState);
     }
 
     public void ChangeChapter(int _id)

@@ -84,9 +84,9 @@ public class CalculateUtil
 
         _info.Damage = _stat.FinalDict[ClientEnum.ModType.atk]._val * skillRate * _stat.ContentsDmgRate;
 
-        double val = 0;
+        double eleDamageSum = 0;
 
-        double tempVal = _info.Damage;
+        double maxDamage = _info.Damage;
 
         for (int i = 0; i < (int)ClientEnum.ElementType.Max; i++)
         {
@@ -95,27 +95,27 @@ public class CalculateUtil
             var rate = ElementDamageRate(_stat.EleDamageArr[i], eleType, _info.Target.stat.ElementType);
             _info.EleDamageArr[i]
                 = _stat.EleDamageArr[i] * rate * (1 - _info.Target.stat.EleDamageRedRateArr[i]);
-            if(tempVal < _info.EleDamageArr[i])
+            if(maxDamage < _info.EleDamageArr[i])
             {
                 _info.EleType = eleType;
-                tempVal = _info.EleDamageArr[i];
+                maxDamage = _info.EleDamageArr[i];
             }
-            val += _info.EleDamageArr[i];
+            eleDamageSum += _info.EleDamageArr[i];
         }
 
         _stat.SkillDmgRate = 0;
-        _info.EleDamage = val;
+        _info.EleDamage = eleDamageSum;
     }
 
     public static void HeroSkillDamage(ref ClientStructure.StatBase _stat, int _skillId, int _level)
     {
         // 데이터에서 보정치 받아옴
-        tbl_HeroSkill tmp = SingletonLocal<TableData>.Instance.FindHeroSkill(_skillId);
-        if (tmp == null)
+        tbl_HeroSkill skillTbl = SingletonLocal<TableData>.Instance.FindHeroSkill(_skillId);
+        if (skillTbl == null)
         {
             return;
         }
-        _stat.SkillDmgRate = tmp.dmgRate_basic + tmp.dmgRate_level * _level;
+        _stat.SkillDmgRate = skillTbl.dmgRate_basic + skillTbl.dmgRate_level * _level;
     }
 
     private static void MonsterDamage(ClientStructure.StatBase _stat, ref ClientStructure.DamageInfo _info)
@@ -194,13 +194,13 @@ public class CalculateUtil
 
     public static void BuffStat(ClientStructure.StatBase _stat)
     {
-        foreach (var dict in _stat.BuffDict)
+        foreach (var kv in _stat.BuffDict)
         {
-            if (dict.Value._val == 0)
+            if (kv.Value._val == 0)
             {
                 continue;
             }
-            _stat.FinalDict[dict.Key]._val += dict.Value._val;
+            _stat.FinalDict[kv.Key]._val += kv.Value._val;
         }
     }
 
@@ -219,23 +219,23 @@ public class CalculateUtil
             return 0;
         }
 
-        foreach(var dict in compareItemDict.Values)
+        foreach(var mod in compareItemDict.Values)
         {
-            dict._val = 0;
+            mod._val = 0;
         }
 
-        foreach (var dict in compareFinalDict.Values)
+        foreach (var mod in compareFinalDict.Values)
         {
-            dict._val = 0;
+            mod._val = 0;
         }
 
-        foreach (var dict in compareSumDict.Values)
+        foreach (var mod in compareSumDict.Values)
         {
-            dict._val = 0;
+            mod._val = 0;
         }
-        foreach (var dict in compareSetDict.Values)
+        foreach (var mod in compareSetDict.Values)
         {
-            dict._val = 0;
+            mod._val = 0;
         }
 
         List<ClientStructure.EquipmentItem> equipList = new List<ClientStructure.EquipmentItem>();
@@ -710,9 +710,9 @@ public class CalculateUtil
 
         if (statLevelDict != null)
         {
-            foreach (var dict in statLevelDict)
+            foreach (var kv in statLevelDict)
             {
-                var tbl = SingletonLocal<TableData>.Instance.FindLevelup(dict.Key);
+                var tbl = SingletonLocal<TableData>.Instance.FindLevelup(kv.Key);
                 if (tbl == null)
                 {
                     continue;
@@ -730,7 +730,7 @@ public class CalculateUtil
                     continue;
                 }
 
-                result[(ClientEnum.ModType)optionTbl.type]._val = Mathf.Pow(tbl.optionValue1 * dict.Value, tbl.optionValue2);
+                result[(ClientEnum.ModType)optionTbl.type]._val = Mathf.Pow(tbl.optionValue1 * kv.Value, tbl.optionValue2);
             }
         }
 
@@ -949,36 +949,36 @@ public class CalculateUtil
 
         for (int i = 0; i < _itemList.Count; i++)
         {
-            var tmp = _itemList[i];
-            if (tmp.SetId == 0)
+            var item = _itemList[i];
+            if (item.SetId == 0)
             {
                 continue;
             }
 
-            if (!dict.ContainsKey(tmp.SetId))
+            if (!dict.ContainsKey(item.SetId))
             {
-                dict.Add(tmp.SetId, new ClientStructure.SetItemInfo());
+                dict.Add(item.SetId, new ClientStructure.SetItemInfo());
             }
 
-            var setTbl = SingletonLocal<TableData>.Instance.FindSetOption(tmp.SetId);
+            var setTbl = SingletonLocal<TableData>.Instance.FindSetOption(item.SetId);
             if (setTbl == null)
             {
                 continue;
             }
 
             // 같은 부위피스는 넣지 않음
-            if (dict[tmp.SetId].TypeList.Contains(tmp.EquipPartsType))
+            if (dict[item.SetId].TypeList.Contains(item.EquipPartsType))
             {
                 continue;
             }
 
-            dict[tmp.SetId].TypeList.Add(tmp.EquipPartsType);
+            dict[item.SetId].TypeList.Add(item.EquipPartsType);
 
             ClientStructure.ValMod mod = null;
-            if (dict[tmp.SetId].TypeList.Count >= 3)
+            if (dict[item.SetId].TypeList.Count >= 3)
             {
                 ClientEnum.ModType type = (ClientEnum.ModType)setTbl.set3Option_type;
-                if (!dict[tmp.SetId].ValueDict.ContainsKey(type))
+                if (!dict[item.SetId].ValueDict.ContainsKey(type))
                 {
                     mod = new ClientStructure.ValMod();
                     mod.Type = type;
@@ -986,10 +986,10 @@ public class CalculateUtil
                 }
             }
 
-            if (dict[tmp.SetId].TypeList.Count >= 5)
+            if (dict[item.SetId].TypeList.Count >= 5)
             {
                 ClientEnum.ModType type = (ClientEnum.ModType)setTbl.set5Option_type;
-                if (!dict[tmp.SetId].ValueDict.ContainsKey(type))
+                if (!dict[item.SetId].ValueDict.ContainsKey(type))
                 {
                     mod = new ClientStructure.ValMod();
                     mod.Type = type;
@@ -997,10 +997,10 @@ public class CalculateUtil
                 }
             }
 
-            if (dict[tmp.SetId].TypeList.Count >= 7)
+            if (dict[item.SetId].TypeList.Count >= 7)
             {
                 ClientEnum.ModType type = (ClientEnum.ModType)setTbl.set7Option_type;
-                if (!dict[tmp.SetId].ValueDict.ContainsKey(type))
+                if (!dict[item.SetId].ValueDict.ContainsKey(type))
                 {
                     mod = new ClientStructure.ValMod();
                     mod.Type = type;
@@ -1011,7 +1011,7 @@ public class CalculateUtil
             if (mod != null)
             {
                 SetValueModuleVarType(ref mod);
-                dict[tmp.SetId].ValueDict.Add(mod.Type, mod);
+                dict[item.SetId].ValueDict.Add(mod.Type, mod);
             }
         }
 

@@ -67,14 +67,14 @@ public class CameraRotTween : MonoBehaviour
 
     public void SetValue(float _cur, ref float _target, ref float _dur)
     {
-        float m = 1f;
+        float sign = 1f;
         if(_cur >= 0f)
         {
-            m = -1f;
+            sign = -1f;
         }
 
         _dur = Random.Range(5f, 10f);
-        _target = Random.Range(1f, 2.5f) * m;
+        _target = Random.Range(1f, 2.5f) * sign;
     }
 
     float InOutSine(float time, float duration = 1f)

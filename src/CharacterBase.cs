@@ -86,11 +86,11 @@ public class CharacterBase : MonoBehaviour
             Bone skeletonBone = skeletonAnim.skeleton.FindBone(boneArr[i]);
             if (skeletonBone == null)
                 continue;
-            Transform target = transform.Find(boneArr[i]);
+            Transform boneTrans = transform.Find(boneArr[i]);
             BoneFollower boneFollower = null;
-            if (target != null)
+            if (boneTrans != null)
             {
-                boneFollower = target.GetComponent<BoneFollower>();
+                boneFollower = boneTrans.GetComponent<BoneFollower>();
             }
             else
             {

@@ -28,7 +28,7 @@ public class DBManager : SingletonLocal<DBManager>
 
     private string facebookID = string.Empty;
 
-    private int todayUserCount
+    private int totalUserCount
     {
         get
         {
@@ -326,12 +326,12 @@ public class DBManager : SingletonLocal<DBManager>
             int intTest = 0;
             if (!int.TryParse(token.UserId, out intTest))
             {
-                FB.API("me?fields=id&access_token=" + token.TokenString, HttpMethod.GET, Authback);
+                FB.API("me?fields=id&access_token=" + token.TokenString, HttpMethod.GET, GraphMeCallback);
             }
         }
     }
 
-    void Authback(IGraphResult result)
+    void GraphMeCallback(IGraphResult result)
     {
         if (result.Error != null)
         {
@@ -732,9 +732,9 @@ public class DBManager : SingletonLocal<DBManager>
             //없으면 리스트에 추가할 유저 하나를 추가
             yield return StartCoroutine(PvpUserCount(null));
 
-            if (todayUserCount == 0)
-                todayUserCount = 2000;
-            DbStructure.DbRanking newRecord = new DbStructure.DbRanking { UserID = ParseUser.CurrentUser.ObjectId, Rank = (todayUserCount + 1) };
+            if (totalUserCount == 0)
+                totalUserCount = 2000;
+            DbStructure.DbRanking newRecord = new DbStructure.DbRanking { UserID = ParseUser.CurrentUser.ObjectId, Rank = (totalUserCount + 1) };
             Task rankSave = newRecord.SaveAsync();
             yield return StartCoroutine(Waiting(rankSave));
             if (IsSuccess(rankSave))
@@ -752,12 +752,12 @@ public class DBManager : SingletonLocal<DBManager>
 
     IEnumerator PvpUserCount(Action<int> _onCallBack)
     {
-        if (todayUserCount == int.MaxValue)
-            todayUserCount = 0;
+        if (totalUserCount == int.MaxValue)
+            totalUserCount = 0;
         checkCount = 0;
         while (checkCount <= 3)
         {
-            Task count = (new ParseQuery<DbStructure.DbRanking>()).CountAsync().ContinueWith(t => todayUserCount = t.Result);
+            Task count = (new ParseQuery<DbStructure.DbRanking>()).CountAsync().ContinueWith(t => totalUserCount = t.Result);
             yield return StartCoroutine(Waiting(count));
             if (!IsSuccess(count))
             {
@@ -767,7 +767,7 @@ public class DBManager : SingletonLocal<DBManager>
             }
             else
             {
-                if (todayUserCount == 0)
+                if (totalUserCount == 0)
                 {
                     checkCount++;
                     yield return new WaitForSeconds(0.5f);
@@ -779,7 +779,7 @@ public class DBManager : SingletonLocal<DBManager>
         }
 
         if (_onCallBack != null)
-            _onCallBack(todayUserCount);
+            _onCallBack(totalUserCount);
         yield return 0;
     }
 
@@ -837,10 +837,10 @@ public class DBManager : SingletonLocal<DBManager>
             yield break;
         }
 
-        int low_top = Mathf.Clamp(playerRank.Rank - g_Arg.matchHigher_top, 1, todayUserCount);
-        int low_bottom = Mathf.Clamp(playerRank.Rank + g_Arg.matchHigher_bottom, 1, todayUserCount);
+        int low_top = Mathf.Clamp(playerRank.Rank - g_Arg.matchHigher_top, 1, totalUserCount);
+        int low_bottom = Mathf.Clamp(playerRank.Rank + g_Arg.matchHigher_bottom, 1, totalUserCount);
         List<int> list = new List<int>();
-        int temp = 0;
+        int tryCount = 0;
         while (true)
         {
             int randNum = UnityEngine.Random.Range(low_top, low_bottom);
@@ -848,15 +848,15 @@ public class DBManager : SingletonLocal<DBManager>
             {
                 list.Add(randNum);
             }
-            temp++;
-            if (temp > 20 || list.Count >= 3)
+            tryCount++;
+            if (tryCount > 20 || list.Count >= 3)
                 break;
         }
 
-        int high_top = Mathf.Clamp(playerRank.Rank - g_Arg.matchLower_top, 1, todayUserCount);
-        int high_bottom = Mathf.Clamp(playerRank.Rank + g_Arg.matchLower_bottom, 1, todayUserCount);
+        int high_top = Mathf.Clamp(playerRank.Rank - g_Arg.matchLower_top, 1, totalUserCount);
+        int high_bottom = Mathf.Clamp(playerRank.Rank + g_Arg.matchLower_bottom, 1, totalUserCount);
         List<int> highList = new List<int>();
-        temp = 0;
+        tryCount = 0;
         while (true)
         {
             int randNum = UnityEngine.Random.Range(high_top, high_bottom);
@@ -864,8 +864,8 @@ public class DBManager : SingletonLocal<DBManager>
             {
                 highList.Add(randNum);
             }
-            temp++;
-            if (temp > 5 || highList.Count >= 2)
+            tryCount++;
+            if (tryCount > 5 || highList.Count >= 2)
                 break;
         }
 

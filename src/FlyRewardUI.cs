@@ -25,7 +25,7 @@ public class FlyRewardUI : MonoBehaviour
 
     bool isMove;
     bool isDelay;
-    float deltaTime;
+    float elapsedTime;
     float reverseTime;
     float delay;
 
@@ -71,7 +71,7 @@ public class FlyRewardUI : MonoBehaviour
                 }
             }
 
-            deltaTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
 
             if (screenRectWidgetIn == false)
             {
@@ -80,7 +80,7 @@ public class FlyRewardUI : MonoBehaviour
             }
             else
             {
-                if (reverseTime != 0 && reverseTime <= deltaTime)
+                if (reverseTime != 0 && reverseTime <= elapsedTime)
                 {
                     reverseTime = 0f;
                     targetSpeed *= -1f;
@@ -140,7 +140,7 @@ public class FlyRewardUI : MonoBehaviour
             reverseTime = 0f;
         }
 
-        deltaTime = 0f;
+        elapsedTime = 0f;
 
         Client.Util.ChangeParent(patternList[0].attTrans, flyObj.transform, false);
         SetDir();

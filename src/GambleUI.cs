@@ -117,12 +117,12 @@ public class GambleUI : MonoBehaviour
 
 		if (goldCost > SingletonLocal<GameDataManager>.Instance.GetCurGold())
 		{
-			var str = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(1028)
+			var title = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(1028)
 				, SingletonLocal<LanguageManager>.Instance.GetStr(1029));
-			var str2 = SingletonLocal<LanguageManager>.Instance.GetStr(744) + "\n" + SingletonLocal<LanguageManager>.Instance.GetStr(1027);
+			var desc = SingletonLocal<LanguageManager>.Instance.GetStr(744) + "\n" + SingletonLocal<LanguageManager>.Instance.GetStr(1027);
 
 			SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup
-			(str, str2, OnClickShopGold, null);
+			(title, desc, OnClickShopGold, null);
 			return;
 		}
 
@@ -139,12 +139,12 @@ public class GambleUI : MonoBehaviour
 
 		if (tbl.gamble_cashCost > SingletonLocal<GameDataManager>.Instance.GetCurCash())
 		{
-			var str = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(1028)
+			var title = string.Format(SingletonLocal<LanguageManager>.Instance.GetStr(1028)
 				, SingletonLocal<LanguageManager>.Instance.GetStr(1030));
-			var str2 = SingletonLocal<LanguageManager>.Instance.GetStr(696) + "\n" + SingletonLocal<LanguageManager>.Instance.GetStr(1027);
+			var desc = SingletonLocal<LanguageManager>.Instance.GetStr(696) + "\n" + SingletonLocal<LanguageManager>.Instance.GetStr(1027);
 
 			SingletonLocal<PopupManager>.Instance.ShowOkCancelPopup
-			(str, str2, OnClickShopDia, null);
+			(title, desc, OnClickShopDia, null);
 			return;
 		}
 

@@ -537,11 +537,11 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
             // 상점 보상 수령하지 못하는 케이스
 
-            ClientStructure.ShopResultInfo temp = new ClientStructure.ShopResultInfo();
-            temp.Type = _list[i].Type;
-            temp.Count = _list[i].Count;
-            temp.ShopID = _list[i].ShopID;
-            temp.IsBonus = _list[i].IsBonus;
+            ClientStructure.ShopResultInfo resultInfo = new ClientStructure.ShopResultInfo();
+            resultInfo.Type = _list[i].Type;
+            resultInfo.Count = _list[i].Count;
+            resultInfo.ShopID = _list[i].ShopID;
+            resultInfo.IsBonus = _list[i].IsBonus;
             switch (_list[i].Type) {
                 // 다이아
                 case ClientEnum.ShopRewardType.Dia:
@@ -579,7 +579,7 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                         if (itemInfo == null) {
                             isFail = true;
                         } else {
-                            temp.SerialNo = itemInfo.SerialID;
+                            resultInfo.SerialNo = itemInfo.SerialID;
                         }
                     } else {
                         Table.tbl_ItemNamingGrade namingGrade = TableData.Instance.FindItemNamingGradeForDifficulty(_list[i].Grade);
@@ -592,13 +592,13 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
                             InsertNewAlram(ClientEnum.NewAlarmType.Item, equipItem.SerialID);
                             SingletonLocal<AchieveDataManager>.Instance.AddItem(equipItem);
                             GameManager.Instance.SendLogItem(DataLogType.Item_Shop_Grade, equipItem);
-                            temp.SerialNo = equipItem.SerialID;
+                            resultInfo.SerialNo = equipItem.SerialID;
                         }
                     }
                     break;
             }
 
-             retList.Add(temp);
+             retList.Add(resultInfo);
         }
 
 
@@ -1272,11 +1272,11 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         }
         #endregion [[ 예외 처리 ]]
 
-        bool flag = !EquipmentItemDict[_serialNo].IsEuqipped;
-        EquipmentItemDict[_serialNo].IsEuqipped = flag;
+        bool isEquipped = !EquipmentItemDict[_serialNo].IsEuqipped;
+        EquipmentItemDict[_serialNo].IsEuqipped = isEquipped;
 
         // 만약 이미 착용중인 타입을 착용하려 했을 경우 착용중의 착용을 해제해주어야 한다.
-        if (flag == true) {
+        if (isEquipped == true) {
             SingletonLocal<GameManager>.Instance.CheckBecomeAD();
 
             foreach (var item in EquipmentItemDict.Values) {
@@ -1832,23 +1832,23 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
         }
         
         for (int i = 0; i < list.Count; i++) {
-            JsonStructure.JEquipment temp = new JsonStructure.JEquipment();
-            temp.Type = (int)list[i].Type;
-            temp.ti = (int)list[i].Tier;
-            temp.gd = (int)list[i].Grade;
-            temp.tbl = list[i].ItemTblId;
-            temp.SetId = list[i].SetId;
-            temp.main.t = (int)list[i].MainOpt.Type;
-            temp.main.vt = (int)list[i].MainOpt.VarType;
-            temp.main.v = list[i].MainOpt._val;
+            JsonStructure.JEquipment jEquip = new JsonStructure.JEquipment();
+            jEquip.Type = (int)list[i].Type;
+            jEquip.ti = (int)list[i].Tier;
+            jEquip.gd = (int)list[i].Grade;
+            jEquip.tbl = list[i].ItemTblId;
+            jEquip.SetId = list[i].SetId;
+            jEquip.main.t = (int)list[i].MainOpt.Type;
+            jEquip.main.vt = (int)list[i].MainOpt.VarType;
+            jEquip.main.v = list[i].MainOpt._val;
             for (int j = 0; j < list[i].SubOptList.Count; j++) {
-                JsonStructure.JValMod temp1 = new JsonStructure.JValMod();
-                temp1.t = (int)list[i].SubOptList[j].Type;
-                temp1.vt = (int)list[i].SubOptList[j].VarType;
-                temp1.v = list[i].SubOptList[j]._val;
-                temp.sub.Add(temp1);
+                JsonStructure.JValMod jSubOpt = new JsonStructure.JValMod();
+                jSubOpt.t = (int)list[i].SubOptList[j].Type;
+                jSubOpt.vt = (int)list[i].SubOptList[j].VarType;
+                jSubOpt.v = list[i].SubOptList[j]._val;
+                jEquip.sub.Add(jSubOpt);
             }
-            equipList.Add(temp);
+            equipList.Add(jEquip);
         }
         
         return JsonFx.Json.JsonWriter.Serialize(equipList);
@@ -1856,16 +1856,16 @@ public class GameDataManager : SingletonLocal<GameDataManager> {
 
     private int RandomFloatList(params float[] _val) {
         // Table에서 파싱된 값들로 등급 셋팅을 할 필요가 있음(eg. 노말 : 50.55% = 100개, 인챈트 : 39.45% = 100-50 * 0.5)
-        List<int> tempList = new List<int>();
+        List<int> pool = new List<int>();
         for (int i = 0; i < _val.Length; i++) {
-            int temp = (int)(_val[i] * 100);
-            for (int j = 0; j < temp; j++) {
-                tempList.Add(i);
+            int weight = (int)(_val[i] * 100);
+            for (int j = 0; j < weight; j++) {
+                pool.Add(i);
             }
         }
 
-        int tempVal = UnityEngine.Random.Range(0, tempList.Count);
-        return tempList[tempVal];
+        int index = UnityEngine.Random.Range(0, pool.Count);
+        return pool[index];
     }
 
     // 잭팟 확률 계산

@@ -14,7 +14,7 @@ public class GuidedMove : MonoBehaviour
 
     private bool isRun = true;
 
-    private float deltaTime = 0f;
+    private float elapsedTime = 0f;
 
     private float destroyDelay = 1f;
 
@@ -41,7 +41,7 @@ public class GuidedMove : MonoBehaviour
             GetComponent<ParticleSystem>().Play();
         }
 
-        deltaTime = 0f;
+        elapsedTime = 0f;
 
         isRun = true;
         isSetAng = false;
@@ -55,7 +55,7 @@ public class GuidedMove : MonoBehaviour
 
     void Move()
     {
-        float time = Mathf.Clamp01(deltaTime / maxDur);
+        float time = Mathf.Clamp01(elapsedTime / maxDur);
         curSpeed = (time * maxSpeed);
 
         Vector3 targetPos = targetTrans.position;
@@ -104,9 +104,9 @@ public class GuidedMove : MonoBehaviour
 
     void UpdateDir()
     {
-        deltaTime += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
 
-        float value = easeInCubic(0f, rotRate, deltaTime);
+        float value = easeInCubic(0f, rotRate, elapsedTime);
 
         Vector3 dir = (targetTrans.position - transform.position);
         Vector3 cross = Vector3.Cross(curDir, dir);

@@ -57,20 +57,20 @@ public class LanguageManager : SingletonLocal<LanguageManager>
 		}
 
         TextAsset jsonAssets = Resources.Load("Data/tbl_Language") as TextAsset;
-        Dictionary<int, tbl_Language> LangInfoList = new Dictionary<int, tbl_Language>();
-        string errorJsonText = SafeSaveUtil.GetString(jsonAssets.text);
-        tbl_Language[] datas = JsonReader.Deserialize<tbl_Language[]>(errorJsonText);
+        Dictionary<int, tbl_Language> langInfoDict = new Dictionary<int, tbl_Language>();
+        string jsonText = SafeSaveUtil.GetString(jsonAssets.text);
+        tbl_Language[] datas = JsonReader.Deserialize<tbl_Language[]>(jsonText);
 
-        tbl_base[] tmpBase = JsonReader.Deserialize<tbl_base[]>(errorJsonText);
+        tbl_base[] tmpBase = JsonReader.Deserialize<tbl_base[]>(jsonText);
 
-        LangInfoList = new Dictionary<int, tbl_Language>();
+        langInfoDict = new Dictionary<int, tbl_Language>();
         for (int i = 0; i < datas.Length; ++i)
         {
-            LangInfoList.Add(tmpBase[i].id, datas[i]);
+            langInfoDict.Add(tmpBase[i].id, datas[i]);
         }
 
-        UpdateData(LangInfoList);
-        LangInfoList.Clear();
+        UpdateData(langInfoDict);
+        langInfoDict.Clear();
 
     }
 

@@ -84,16 +84,16 @@ public class LevelUpListUI : MonoBehaviour
 					coolTimeLabel.gameObject.SetActive(true);
 					coolTimeLabel.text = heroSkillInfo.coolTime + "s";
 					
-					int temp = 0;
+					int needMp = 0;
 					if(Level == 0)
 					{
-						temp = CalculateUtil.SkillNeedMp(heroSkillInfo, 1);
+						needMp = CalculateUtil.SkillNeedMp(heroSkillInfo, 1);
 					}
 					else
 					{
-						temp = CalculateUtil.SkillNeedMp(heroSkillInfo, Level);
+						needMp = CalculateUtil.SkillNeedMp(heroSkillInfo, Level);
 					}
-					tmpSkillNeedMpString = "(" + SingletonLocal<LanguageManager>.Instance.GetStr(1032) + " : " + temp + ")";
+					tmpSkillNeedMpString = "(" + SingletonLocal<LanguageManager>.Instance.GetStr(1032) + " : " + needMp + ")";
 					tmpSkillNeedMpString = Client.Util.ColorString(tmpSkillNeedMpString, "BEBEBEFF");
 				}
 			}

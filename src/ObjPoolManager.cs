@@ -134,10 +134,10 @@ public class ObjPoolManager : SingletonLocal<ObjPoolManager> {
                             {
                                 widget.alpha = 1;
                             }
-                            TweenAlpha ttwalph = PoolDict[_type][i].obj.GetComponent<TweenAlpha>();
-                            if (ttwalph != null)
+                            TweenAlpha tweenAlpha = PoolDict[_type][i].obj.GetComponent<TweenAlpha>();
+                            if (tweenAlpha != null)
                             {
-                                Destroy(ttwalph);
+                                Destroy(tweenAlpha);
                             }
                             break;
 

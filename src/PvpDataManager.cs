@@ -282,11 +282,11 @@ public class PvpDataManager : SingletonLocal<PvpDataManager>
                 {
                     for (int j = 0; j < jsonList[i].sub.Count; j++)
                     {
-                        ClientStructure.ValMod temp = new ClientStructure.ValMod();
-                        temp.Type = (ClientEnum.ModType)jsonList[i].sub[j].t;
-                        temp.VarType = (ClientEnum.ValueModuleVarType)jsonList[i].sub[j].vt;   
-                        temp._val = jsonList[i].sub[j].v;
-                        tempItem.SubOptList.Add(temp);
+                        ClientStructure.ValMod subOpt = new ClientStructure.ValMod();
+                        subOpt.Type = (ClientEnum.ModType)jsonList[i].sub[j].t;
+                        subOpt.VarType = (ClientEnum.ValueModuleVarType)jsonList[i].sub[j].vt;   
+                        subOpt._val = jsonList[i].sub[j].v;
+                        tempItem.SubOptList.Add(subOpt);
                     }
                 }
 

@@ -26,21 +26,21 @@ public class QuickInfoUI : MonoBehaviour
 
 	public void Init(CharacterBase _target) 
 	{
-        string tn = string.Empty;
+        string typePrefix = string.Empty;
         switch (_target.stat.Type)
         {
             case ClientEnum.CharacterType.MonsterNormal:
-                tn = string.Empty;
+                typePrefix = string.Empty;
                 break;
             case ClientEnum.CharacterType.MonsterElite:
-                tn = SingletonLocal<LanguageManager>.Instance.GetStr(277) + " ";
+                typePrefix = SingletonLocal<LanguageManager>.Instance.GetStr(277) + " ";
                 break;
             case ClientEnum.CharacterType.MonsterBoss:
-                tn = SingletonLocal<LanguageManager>.Instance.GetStr(278) + " ";
+                typePrefix = SingletonLocal<LanguageManager>.Instance.GetStr(278) + " ";
                 break;
         }
 
-        nameLabel.text = "Lv." + _target.stat.Level.ToString() + " " + tn + _target.stat.Name;
+        nameLabel.text = "Lv." + _target.stat.Level.ToString() + " " + typePrefix + _target.stat.Name;
 
         // 몬스터의 속성 정보 표시
         if(typePercentLabel != null && typeIconSprite != null) {

@@ -8,9 +8,9 @@ public static class SafeSaveUtil
 
     public static string SetString(string value)
     {
-        var text = System.Text.Encoding.UTF8.GetBytes(value);
-        var encryptString = AES.AESEncrypt256(text, key);
-        return Convert.ToBase64String(encryptString);
+        var bytes = System.Text.Encoding.UTF8.GetBytes(value);
+        var encrypted = AES.AESEncrypt256(bytes, key);
+        return Convert.ToBase64String(encrypted);
     }
 
     public static string GetString(string value)

@@ -211,7 +211,7 @@ public class ShadowCubeUI : MonoBehaviour
 			}
 				
 			// 슬롯내에 장비가 있는지 체크
-			var slotInfo = IsContainsSerialNo(_item.SerialNo);
+			var slotInfo = FindSlotBySerialNo(_item.SerialNo);
 			// 없으면 추가
 			if (slotInfo == null)
 			{
@@ -237,7 +237,7 @@ public class ShadowCubeUI : MonoBehaviour
 		}
 	}
 	
-	private SlotInfo IsContainsSerialNo(ulong _serialNo)
+	private SlotInfo FindSlotBySerialNo(ulong _serialNo)
 	{
 		foreach (var dictIter in dict.Values)
 		{

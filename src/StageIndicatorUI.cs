@@ -34,9 +34,9 @@ public class StageIndicatorUI : MonoBehaviour
 		stageLabel.text = chapterID + "-" + stageIndex;
 
 		//맵 이미지
-		Texture aa = Resources.Load("Textures/" + SingletonLocal<BattleDataManager>.Instance.curStageTbl.bgIconImgName) as Texture;
-		if(aa != null){
-			mapIconTexture.mainTexture = aa;
+		Texture mapIconTex = Resources.Load("Textures/" + SingletonLocal<BattleDataManager>.Instance.curStageTbl.bgIconImgName) as Texture;
+		if(mapIconTex != null){
+			mapIconTexture.mainTexture = mapIconTex;
 		}
 
 

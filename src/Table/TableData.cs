@@ -396,7 +396,7 @@ public class TableData : SingletonLocal<TableData>
 			T[] categories = JsonReader.Deserialize<T[]>(json); //리스트를 카테고리화 할 때 씀. (T[])
 
 			
-			Table.tbl_base[]  categories2 = JsonReader.Deserialize<Table.tbl_base[]>(json); //리스트를 카테고리화 할 때 씀.
+			Table.tbl_base[]  baseCategories = JsonReader.Deserialize<Table.tbl_base[]>(json); //리스트를 카테고리화 할 때 씀.
 		
 
 			_dict = new Dictionary<int, T>();
@@ -404,7 +404,7 @@ public class TableData : SingletonLocal<TableData>
 			//id를 int로 고정 
 
 			for (int i = 0; i < categories.Length; i++) {
-				_dict.Add (categories2[i].id, categories[i]);
+				_dict.Add (baseCategories[i].id, categories[i]);
 			} 
 	}
 	
@@ -787,15 +787,15 @@ public class TableData : SingletonLocal<TableData>
 	}
 	public List<Table.tbl_Shop> GetShopForCategory(int _category)
 	{
-		List<Table.tbl_Shop> l = new List<Table.tbl_Shop>();
+		List<Table.tbl_Shop> list = new List<Table.tbl_Shop>();
 		foreach(var iter in ShopDict.Values)
 		{
 			if (iter.category == _category)
 			{
-				l.Add (iter);
+				list.Add (iter);
 			}
 		}
-		return l;
+		return list;
 	}
 	public Table.tbl_ShopPackage FindShopPackage(int _id)
 	{
@@ -811,12 +811,12 @@ public class TableData : SingletonLocal<TableData>
 	
 	//샵 장비 종류수
 	public List<decimal> GetShopTierList(){
-		List<decimal> l = new List<decimal>();
+		List<decimal> rateList = new List<decimal>();
 		foreach(var iter in ItemTierGradeDict.Values) 
 		{
-			l.Add(iter.shopTierGrade_rate);
+			rateList.Add(iter.shopTierGrade_rate);
 		}
-		return l;
+		return rateList;
 	}
 	//샵 세일 정보 읽기
 	public Table.tbl_ShopSale FindShopSale(int _deadCount){
